@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Entity : MonoBehaviour {
+    /// <summary>
+    /// Does nothing here. Subclasses override it.
+    /// </summary>
+    public virtual void ChangeSoringOrder(int sortingOrder) {
+
+    } 
+}

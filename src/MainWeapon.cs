@@ -1,0 +1,7 @@
+/// <summary>
+/// Uses FirearmWeapon behaviour with no overrides.
+/// </summary>
+public class MainWeapon : FirearmWeapon
+{
+    
+}
