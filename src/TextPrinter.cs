@@ -65,7 +65,7 @@ public class TextPrinter : MonoBehaviour
         }
     }
 
-    public void StartTextPrint(string path, Action _endMethod){
+    public void StartTextPrint(string path, Action _endMethod = null){
         isTyping = true;
         lines = Language.getLanguageNarrativeData(path);
         ind = 0;

@@ -1,0 +1,4 @@
+/// <summary>
+/// Invoked by Language.Current when the language changes.
+/// </summary>
+public delegate void ChangeLanguage();

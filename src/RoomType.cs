@@ -1,0 +1,9 @@
+/// <summary>
+/// Where a room template stands in the chain DungeonGenerator builds.
+/// </summary>
+public enum RoomType
+{
+    Start,
+    Normal,
+    End
+}
