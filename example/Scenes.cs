@@ -152,7 +152,7 @@ public static partial class Scenes
         manager.toggles = settings.toggles;
         settings.background = background;
         settings.mainMenu_Manager = manager;
-        manager.bugReportElements = Obj("BugReportElements", canvas).transform;
+        manager.bugReportElements = BugReportPanel(canvas, null);
 
         TextMeshProUGUI version = Label("VersionText", null);
         version.gameObject.AddComponent<VersionText>().versionText = version;
