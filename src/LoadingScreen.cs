@@ -46,13 +46,13 @@ public class LoadingScreen : MonoBehaviour
         if(Input.GetKey(KeyCode.LeftShift) && Input.GetKey(KeyCode.Tab) && Input.GetKey(KeyCode.Keypad0)){
             if(Input.GetKeyDown(KeyCode.Alpha1)){
 
-                demoLevelTransfer.GatherData();
+                demoLevelTransfer.StartCoroutine(demoLevelTransfer.GatherData());
                 
                 StartCoroutine(LoadScene(1));
             }
             else if(Input.GetKeyDown(KeyCode.Alpha2)){
 
-                demoLevelTransfer.GatherData();
+                demoLevelTransfer.StartCoroutine(demoLevelTransfer.GatherData());
 
                 StartCoroutine(LoadScene(2));
             }
@@ -76,6 +76,8 @@ public class LoadingScreen : MonoBehaviour
         loadingOperation = SceneManager.LoadSceneAsync(ind);
     }
     void OnLoadScene(Scene scene, LoadSceneMode loadSceneMode){
+        // The menu's loading screen, the one kept, woke before any DemoLevelTransfer existed.
+        if(!demoLevelTransfer) demoLevelTransfer = FindAnyObjectByType<DemoLevelTransfer>();
 
         // Build indices 0 and 3 clear the persisted objects through DemoLevelTransfer.
         if(scene.buildIndex == 0 || scene.buildIndex == 3){
