@@ -205,8 +205,8 @@ public class DemoLevelTransfer : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the persistent player, camera, cursor, post-process, HUD and narrative objects. This
-    /// object itself is not among them.
+    /// Removes the persistent player, camera, cursor, post-process, HUD, narrative objects and the
+    /// game manager that points at the player. This object itself is not among them.
     /// </summary>
     public IEnumerator DestroyAllDontDestroy()
     {
@@ -216,6 +216,7 @@ public class DemoLevelTransfer : MonoBehaviour
         Destroy(FindAnyObjectByType<PostProcessScript>().gameObject);
         Destroy(FindAnyObjectByType<HUDScript>().gameObject);
         Destroy(FindAnyObjectByType<NarrativeTutorial>().gameObject);
+        Destroy(FindAnyObjectByType<GameManager>().gameObject);
         yield return new WaitForEndOfFrame();
     }
 }

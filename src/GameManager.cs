@@ -112,13 +112,13 @@ public class GameManager : MonoBehaviour
         {
             if (item != null)
             {
-                // typeOfItem stores the Item object's name, which LoadGame uses as a prefab name
-                // under Resources/Prefabs.
+                // typeOfItem stores the Item object's name, without the "(Clone)" an instantiated
+                // item carries, which LoadGame uses as a prefab name under Resources/Prefabs.
                 data.items.Add(new ItemData
                 {
                     x = item.transform.position.x,
                     y = item.transform.position.y,
-                    typeOfItem = item.GetComponent<Item>().name,
+                    typeOfItem = item.GetComponent<Item>().name.Replace("(Clone)", ""),
                     amount = item.GetComponent<Item>().amount
 
                 });
@@ -135,7 +135,8 @@ public class GameManager : MonoBehaviour
         // SaveSystem.LoadGame returns null when savePath is not an existing folder.
         GameData data = SaveSystem.LoadGame(savePath);
 
-        player.transform.position = new Vector2(data.player.x, data.player.y);
+        // The player root (the Controller's parent) moves, so the body stays on it.
+        player.transform.parent.position = new Vector2(data.player.x, data.player.y);
         player.GetComponent<Health>().health = data.player.hp;
 
         FindAnyObjectByType<Inventory>().ammo_amount = data.player.ammo;
@@ -150,11 +151,12 @@ public class GameManager : MonoBehaviour
 
         foreach (var enemy in data.enemies)
         {
-            // Each saved enemy is spawned from the Resources prefab EnemyPrefab and appended to
-            // the enemies list.
-            var zombie = Instantiate(Resources.Load<Zombie>("EnemyPrefab"));
-            zombie.transform.position = new Vector2(enemy.x, enemy.y);
-            zombie.hp = enemy.hp;
+            // Each saved enemy is spawned from the Resources prefab EnemyPrefab, whose Zombie sits
+            // on the first child of the root, and appended to the enemies list. Zombie.Start sets
+            // hp to baseHp.
+            var zombie = Instantiate(Resources.Load<GameObject>("EnemyPrefab")).transform.GetChild(0).GetComponent<Zombie>();
+            zombie.transform.parent.position = new Vector2(enemy.x, enemy.y);
+            zombie.baseHp = enemy.hp;
 
             enemies.Add(zombie);
         }
@@ -169,6 +171,7 @@ public class GameManager : MonoBehaviour
             // For example, a typeOfItem of "Ammo" loads Resources/Prefabs/Ammo.
             var itemSpawn = Instantiate(Resources.Load<Item>("Prefabs/" + item.typeOfItem));
             itemSpawn.transform.position = new Vector2(item.x, item.y);
+            itemSpawn.amount = item.amount;
         }
     }
 }
