@@ -82,7 +82,7 @@ public class FirearmWeapon : Weapon
 
             // directionK takes its sign from the player's facing, for example a scale x of 1.3
             // gives 1.
-            bullet.SetChars(damage, bulletSpeed, player.localScale.x / 1.3f, this);
+            bullet.SetChars(damage / statFactors[BenchElement.KindOfStat.damage], bulletSpeed, player.localScale.x / 1.3f, this);
 
             Transform b = bullet.transform;
 
