@@ -122,10 +122,13 @@ namespace UnityEngine
         /// <summary>Components of type T on active scene objects, in creation order.</summary>
         internal static IEnumerable<T> Live<T>()
         {
-            foreach (GameObject go in objects.ToList())
-                if (go.Live)
-                    foreach (Component c in go.components.ToList())
-                        if (c is T t && !c.destroyed) yield return t;
+            for (int i = 0; i < objects.Count; i++)
+            {
+                GameObject go = objects[i];
+                if (!go.Live) continue;
+                for (int j = 0; j < go.components.Count; j++)
+                    if (go.components[j] is T t && !go.components[j].destroyed) yield return t;
+            }
         }
 
         internal static IEnumerable<T> Find<T>() where T : Object => Live<T>();
@@ -176,6 +179,7 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
+                Physics2D.Leave(go);
                 foreach (Component c in go.components.ToList()) DestroyComponent(c);
                 go.destroyed = true;
                 go.transform.parent?.children.Remove(go.transform);
@@ -425,7 +429,12 @@ namespace UnityEngine.SceneManagement
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         internal static void ClearHandlers() => sceneLoaded = null;
-        internal static void RaiseLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
+        // As in Unity, an exception in a handler is logged and ends this call of the handlers.
+        internal static void RaiseLoaded(Scene scene)
+        {
+            try { sceneLoaded?.Invoke(scene, LoadSceneMode.Single); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
         public static Scene GetActiveScene() => new Scene { buildIndex = Engine.ActiveScene, name = Engine.SceneName(Engine.ActiveScene) };
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex, null);
         public static void LoadScene(string sceneName) => Engine.RequestLoad(Engine.SceneIndex(sceneName), null);

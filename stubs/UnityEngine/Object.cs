@@ -21,7 +21,7 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        public string name { get; set; }
+        public virtual string name { get; set; }
 
         public static implicit operator bool(Object o) => !IsNull(o);
         static bool IsNull(Object o) => o is null || o.destroyed;
@@ -151,6 +151,8 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        /// <summary>A component's name is its object's name.</summary>
+        public override string name { get => gameObject?.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -279,6 +281,7 @@ namespace UnityEngine
                 Transform rt = root.transform;
                 if (parent != null) rt.SetParent(parent, false);
                 if (position.HasValue) { rt.position = position.Value; rt.rotation = rotation.Value; }
+                Engine.WakeTree(root);
             }
             finally
             {

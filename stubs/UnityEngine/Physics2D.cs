@@ -96,6 +96,20 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>An object being destroyed leaves its overlaps at once, so the Exit messages see its parts still there.</summary>
+        internal static void Leave(GameObject go)
+        {
+            var left = touching.Where(p => ReferenceEquals(p.a.gameObject, go) || ReferenceEquals(p.b.gameObject, go)).ToList();
+            if (left.Count == 0) return;
+            var gone = new HashSet<(Collider2D, Collider2D)>(left, new PairComparer());
+            touching = touching.Where(p => !gone.Contains(p)).ToList();
+            foreach (var (a, b) in left)
+            {
+                Deliver(a, "OnTriggerExit2D", b);
+                Deliver(b, "OnTriggerExit2D", a);
+            }
+        }
+
         // Every script on the collider's object that declares the message gets it, enabled or not.
         static void Deliver(Collider2D to, string message, Collider2D other)
         {
