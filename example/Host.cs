@@ -31,10 +31,11 @@ public static class Host
         switch (words[0])
         {
             case "key":
-                var key = Enum.Parse<KeyCode>(words[1], true);
-                Input.SetKey(key, true);
+                // Keys joined with '+' all go down on the same frame (modifiers held while the last one is pressed).
+                KeyCode[] keys = words[1].Split('+').Select(k => Enum.Parse<KeyCode>(k, true)).ToArray();
+                foreach (KeyCode key in keys) Input.SetKey(key, true);
                 Engine.Frames(Frames(2));
-                Input.SetKey(key, false);
+                foreach (KeyCode key in keys) Input.SetKey(key, false);
                 break;
             case "button":
                 Input.SetButton(words[1], true);
@@ -51,8 +52,10 @@ public static class Host
                 Input.SetMousePosition(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
                 break;
             case "click":
-                Button button = Named<Button>(words[1]);
-                if (button == null) return "no button " + words[1];
+                // The rest of the line is the name: the bench names its cards by their titles, spaces and all.
+                string buttonName = string.Join(' ', words.Skip(1));
+                Button button = Named<Button>(buttonName);
+                if (button == null) return "no button " + buttonName;
                 button.Press();
                 break;
             case "set":

@@ -20,8 +20,14 @@ public static partial class Scenes
         Mixer = new AudioMixer("MainMixer");
         foreach (string volume in new[] { "masterVolume", "sfxVolume", "musicVolume", "ambientVolume", "interfaceVolume" })
             Mixer.SetFloat(volume, 0);
+        // The prefabs the scripts load through Resources exist from the start, as a project's assets do.
+        ItemPrefab("Ammo_pack");
+        WeaponAssets();
         Engine.AddScene(0, "MainMenu", MainMenu);
         Engine.AddScene(1, "GameScene", GameScene);
+        Engine.AddScene(2, "Level2", Level2);
+        Engine.AddScene(3, "Thanks", Thanks);
+        Engine.AddScene(4, "Ending", Ending);
     }
 
     // ---- building blocks ----
@@ -208,7 +214,9 @@ public static partial class Scenes
     // ---- scene 1 ----
     static void GameScene()
     {
-        MainCamera();
-        LoadingScreen();
+        LevelBasics(0, 0);
+        TutorialWorld();
+        WeaponsAndZombies();
+        LevelExit("Trigger_levelExit", 2, 38, 0);
     }
 }
