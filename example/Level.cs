@@ -340,14 +340,7 @@ public static partial class Scenes
         blinking.cd = 2;
 
         Trigger<Trigger_door>("Trigger_door", 14);
-        Door door = InteractableObject<Door>("Door", 16, 0, 1);
-        door.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 2);
-        Source(door.gameObject);
-        door.navMeshObstacle = door.gameObject.AddComponent<NavMeshObstacle>();
-        door.sprite_close = door.GetComponent<SpriteRenderer>().sprite;
-        door.sprite_open = Sprite.Create("Door_open");
-        door.sound_open = Clip("door_open", 0.6f);
-        door.sound_close = Clip("door_close", 0.6f);
+        Door("Door", 16);
 
         InteractableObject<Note>("Note", 18.5f, 1, 0.3f).noteSprite = Sprite.Create("note_leave");
         Transform noteCanvas = Add<Canvas>("NoteCanvas").transform;
@@ -390,6 +383,20 @@ public static partial class Scenes
         ambient.cd_distantNoise = 8;
         ambient.minWindVolume = ambient.minNoiceVolume = 0.3f;
         ambient.maxWindVolume = ambient.maxNoiceVolume = 0.6f;
+    }
+
+    /// <summary>A door across the corridor, closed, with its blocking collider, obstacle, sprites and sounds.</summary>
+    static Door Door(string name, float x)
+    {
+        Door door = InteractableObject<Door>(name, x, 0, 1);
+        door.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 2);
+        Source(door.gameObject);
+        door.navMeshObstacle = door.gameObject.AddComponent<NavMeshObstacle>();
+        door.sprite_close = door.GetComponent<SpriteRenderer>().sprite;
+        door.sprite_open = Sprite.Create(name + "_open");
+        door.sound_open = Clip("door_open", 0.6f);
+        door.sound_close = Clip("door_close", 0.6f);
+        return door;
     }
 
     /// <summary>A breakable box with its body and hidden remains, three crack prefabs and the item prefabs as loot.</summary>

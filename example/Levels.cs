@@ -82,42 +82,41 @@ public static partial class Scenes
         LevelExit("Trigger_levelExit_Ending", 4, 0, 6);
     }
 
-    // ---- scene 3 ----
-    static void Thanks()
+    /// <summary>A closing scene: camera, loading screen and a narrator of type T with its texts and sounds.</summary>
+    static T ClosingScene<T>(out TextMeshProUGUI toMenu) where T : TextPrinter
     {
         MainCamera();
         LoadingScreen();
         Transform canvas = Add<Canvas>("Canvas").transform;
-        NarrativeManager_Thanks narrative = Add<AudioSource>("NarrativeManager_Thanks", canvas).gameObject.AddComponent<NarrativeManager_Thanks>();
+        T narrative = Add<AudioSource>(typeof(T).Name, canvas).gameObject.AddComponent<T>();
         narrative.GetComponent<AudioSource>().clip = Clip("typing", 0.05f);
         narrative.textInScene = Label("NarrativeText", canvas);
         narrative.toSkipText = Label("SkipText", canvas, "general/skip");
+        toMenu = Label("ToMenuText", canvas, "general/tomenu");
+        narrative.timeToSkip = 1.5f;
+        narrative.audioSource_sounds = Source(Obj("NarrativeSounds", narrative.transform));
+        return narrative;
+    }
+
+    // ---- scene 3 ----
+    static void Thanks()
+    {
+        NarrativeManager_Thanks narrative = ClosingScene<NarrativeManager_Thanks>(out TextMeshProUGUI toMenu);
         narrative.skip_text = narrative.toSkipText.gameObject;
-        TextMeshProUGUI toMenu = Label("ToMenuText", canvas, "general/tomenu");
         toMenu.color = new Color(1, 1, 1, 0);
         narrative.toMenu_text = toMenu.gameObject;
         narrative.thanksPath = "thanks/start";
-        narrative.timeToSkip = 1.5f;
-        narrative.audioSource_sounds = Source(Obj("NarrativeSounds", narrative.transform));
     }
 
     // ---- scene 4 ----
     static void Ending()
     {
-        MainCamera();
-        LoadingScreen();
-        Transform canvas = Add<Canvas>("Canvas").transform;
-        NarrativeManager_Ending narrative = Add<AudioSource>("NarrativeManager_Ending", canvas).gameObject.AddComponent<NarrativeManager_Ending>();
-        narrative.GetComponent<AudioSource>().clip = Clip("typing", 0.05f);
-        narrative.textInScene = Label("NarrativeText", canvas);
-        narrative.toSkipText = Label("SkipText", canvas, "general/skip");
+        NarrativeManager_Ending narrative = ClosingScene<NarrativeManager_Ending>(out TextMeshProUGUI toMenu);
         narrative.skip_text = narrative.toSkipText.gameObject;
-        narrative.toMenu_text = Label("ToMenuText", canvas, "general/tomenu").gameObject;
+        narrative.toMenu_text = toMenu.gameObject;
         narrative.toMenu_text.SetActive(false);
         narrative.lines_virus = new[] { "Вирус добрался и до меня.", "Я чувствую, как исчезаю." };
         narrative.lines_death = new[] { "Сил больше не осталось.", "Тьма забрала и меня." };
         narrative.lines_win = new[] { "Я выбрался.", "Но город остался во тьме." };
-        narrative.timeToSkip = 1.5f;
-        narrative.audioSource_sounds = Source(Obj("NarrativeSounds", narrative.transform));
     }
 }

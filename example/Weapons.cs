@@ -261,14 +261,7 @@ public static partial class Scenes
         club.craftElement = craftClub;
 
         // The revolver: its pickup opens the door and sends the zombie behind it at the player.
-        Door door = InteractableObject<Door>("RevolverDoor", -17, 0, 1);
-        door.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 2);
-        Source(door.gameObject);
-        door.navMeshObstacle = door.gameObject.AddComponent<NavMeshObstacle>();
-        door.sprite_close = door.GetComponent<SpriteRenderer>().sprite;
-        door.sprite_open = Sprite.Create("RevolverDoor_open");
-        door.sound_open = Clip("door_open", 0.6f);
-        door.sound_close = Clip("door_close", 0.6f);
+        Door door = Door("RevolverDoor", -17);
         GameObject doorZombie = ZombieObject("DoorZombie", -20, 0);
         doorZombie.transform.GetChild(0).GetComponent<Zombie>().isTutorial = true;
         doorZombie.SetActive(false);

@@ -8,14 +8,6 @@ using Xunit;
 
 public class PauseTests
 {
-    /// <summary>Scene 1 with the opening monologue skipped: the player has control.</summary>
-    static void Playing()
-    {
-        Play.Start(1);
-        Play.Do("wait 1.2", "key Space 100", "wait 2");
-    }
-
-    static Transform Player => Play.Find<Controller>().transform.parent;
 
     static string[] Saves() => Directory.GetDirectories(Path.Combine(Play.Data, "save"));
 
@@ -26,7 +18,7 @@ public class PauseTests
     [Fact]
     public void J16_escape_pauses_and_quit_to_menu_goes_through_the_loading_screen_removing_the_persistent_objects()
     {
-        Playing();
+        Play.Playing();
         Play.Do("key Escape");
         Assert.Equal(0, Time.timeScale);
         Assert.False(Play.Find<Controller>().enabled);
@@ -48,20 +40,20 @@ public class PauseTests
     [Fact]
     public void J17_a_save_survives_quitting_to_the_menu_and_loads_back()
     {
-        Playing();
+        Play.Playing();
         Play.Do("axis Horizontal 1 60", "key Escape", "click Save", "wait 0.1");
-        float savedX = Player.position.x;
+        float savedX = Play.Player.position.x;
         Play.Do("click QuitToMenu", "wait 4", "click Continue", "wait 2");
-        Assert.Equal(0, Player.position.x, 3);
+        Assert.Equal(0, Play.Player.position.x, 3);
         Play.Do("key Escape", "click Saves", "click LoadSave(Clone)", "click LoadGame", "wait 0.1");
-        Assert.Equal(savedX, Player.position.x, 3);
+        Assert.Equal(savedX, Play.Player.position.x, 3);
         AssertNoException();
     }
 
     [Fact]
     public void Escape_closes_the_top_panel_first_and_time_stops_until_the_menu_closes()
     {
-        Playing();
+        Play.Playing();
         Play.Do("key Escape");
         Assert.Equal(0, Time.timeScale);
         Assert.False(Play.Find<HotBar>().enabled || Play.Find<Inventory>().enabled || Play.Find<BenchManager>().enabled);
@@ -86,8 +78,8 @@ public class PauseTests
     [Fact]
     public void A_save_writes_json_and_icon_into_a_dated_folder_unless_that_second_has_one()
     {
-        Playing();
-        Player.position = new Vector3(3, 1, 0);
+        Play.Playing();
+        Play.Player.position = new Vector3(3, 1, 0);
         Play.Find<Health>().health = 70;
         Play.Find<Inventory>().ammo_amount = 12;
         Play.Find<Matches>().matches_amount = 4;
@@ -115,7 +107,7 @@ public class PauseTests
     [Fact]
     public void The_list_reads_name_date_and_time_from_the_folder_the_load_menu_shows_the_icon_and_delete_removes_both()
     {
-        Playing();
+        Play.Playing();
         Play.Do("key Escape", "click Save", "wait 0.1");
         string folder = Path.GetFileName(Assert.Single(Saves()));
         Play.Start(1, keepData: true);
@@ -133,22 +125,22 @@ public class PauseTests
     [Fact]
     public void Load_restores_player_zombies_and_items_the_zombies_act_and_a_save_of_a_load_loads_again()
     {
-        Playing();
+        Play.Playing();
         Zombie wounded = UnityEngine.Object.FindObjectsOfType<Zombie>().First();
         Vector3 woundedAt = wounded.transform.position;
         wounded.hp = 55;
         Play.Find<Item>("Ammo_pack").amount = 7;
-        Player.position = new Vector3(2, 0, 0);
+        Play.Player.position = new Vector3(2, 0, 0);
         Play.Find<Health>().health = 80;
         int zombies = GameObject.FindGameObjectsWithTag("Zombie").Length, items = GameObject.FindGameObjectsWithTag("Item").Length;
         Play.Do("key Escape", "click Save", "wait 0.1");
         void LoadAndCheck()
         {
-            Player.position = new Vector3(9, 0, 0);
+            Play.Player.position = new Vector3(9, 0, 0);
             Play.Find<Health>().health = 100;
             UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectsOfType<Item>().First(i => i.name.StartsWith("Ammo_pack")).gameObject);
             Play.Do("click LoadSave(Clone)", "click LoadGame", "wait 0.1");
-            Assert.Equal(new Vector3(2, 0, 0), Player.position);
+            Assert.Equal(new Vector3(2, 0, 0), Play.Player.position);
             Assert.Equal(80, Play.Find<Health>().health);
             Assert.Equal(zombies, GameObject.FindGameObjectsWithTag("Zombie").Length);
             Assert.Equal(55, UnityEngine.Object.FindObjectsOfType<Zombie>().Single(z => z.transform.position == woundedAt).hp);
@@ -164,9 +156,9 @@ public class PauseTests
         // A restored zombie notices the player in range and walks up.
         Play.Do("key Escape");
         Zombie zombie = UnityEngine.Object.FindObjectsOfType<Zombie>().First();
-        Player.position = zombie.transform.position + new Vector3(2, 0, 0);
+        Play.Player.position = zombie.transform.position + new Vector3(2, 0, 0);
         Play.Do("wait 1");
-        Assert.True(Vector3.Distance(zombie.transform.position, Player.position) < 1.8f);
+        Assert.True(Vector3.Distance(zombie.transform.position, Play.Player.position) < 1.8f);
     }
 
     [Fact]

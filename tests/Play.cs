@@ -35,6 +35,16 @@ public static class Play
         Start(scene, keepData: true);
     }
 
+    /// <summary>Scene 1 with the opening monologue skipped: the player has control.</summary>
+    public static void Playing()
+    {
+        Start(1);
+        Do("wait 1.2", "key Space 100", "wait 2");
+    }
+
+    /// <summary>The player's root, which carries the body.</summary>
+    public static Transform Player => Find<Controller>().transform.parent;
+
     public static string Do(params string[] commands) => string.Concat(commands.Select(Host.Run));
 
     public static T Find<T>(string name = null) where T : Component =>

@@ -8,13 +8,6 @@ using Xunit;
 
 public class TutorialTests
 {
-    /// <summary>Scene 1 with the opening monologue skipped and the vignette faded: the player has control.</summary>
-    static void Playing()
-    {
-        Play.Start(1);
-        Play.Do("wait 1.2", "key Space 100", "wait 2");
-    }
-
     static T Effect<T>() where T : VolumeComponent
     {
         Play.Find<Volume>().profile.TryGet(out T effect);
@@ -84,7 +77,7 @@ public class TutorialTests
     [Fact]
     public void J8_wasd_moves_and_turns_the_player_the_camera_follows_and_aiming_slows_faces_and_leans()
     {
-        Playing();
+        Play.Playing();
         Transform body = Player;
         Play.Do("key D 60");
         Assert.InRange(body.position.x, 2.8f, 3.1f);
@@ -117,7 +110,7 @@ public class TutorialTests
     [Fact]
     public void J9_a_near_item_is_outlined_and_prompted_interact_takes_it_and_the_debug_keys_add_stock()
     {
-        Playing();
+        Play.Playing();
         Assert.Contains("text Ammo_packPrompt: E", Play.Do("key D 100", "wait 0.2", "show"));
         Assert.True(Play.Find<Ammo_pack>().anim.GetBool("isOutlined"));
         Assert.Contains("text AdderText: +10(10)", Play.Do("button Interact", "wait 0.4", "show"));
@@ -133,7 +126,7 @@ public class TutorialTests
     [Fact]
     public void Ammo_matches_and_medkits_stop_at_their_maximum_leaving_the_rest_and_scrap_has_none()
     {
-        Playing();
+        Play.Playing();
         Inventory inventory = Play.Find<Inventory>();
         Matches matches = Play.Find<Matches>();
         (inventory.ammo_amount, matches.matches_amount, inventory.medkit_amount, inventory.scrap_amount) = (25, 8, 2, 1000);
@@ -149,7 +142,7 @@ public class TutorialTests
     [Fact]
     public void The_nearest_interactable_is_prompted_and_the_next_one_takes_over_once_it_is_taken()
     {
-        Playing();
+        Play.Playing();
         Play.Find<Scrap_item>().transform.position = new Vector3(5.7f, 0, 0);
         Stand(5, 0);
         string shown = Play.Do("show");
@@ -164,7 +157,7 @@ public class TutorialTests
     [Fact]
     public void J10_the_health_tutorial_drains_health_a_medkit_regenerates_it_and_death_reloads_the_entry_state()
     {
-        Playing();
+        Play.Playing();
         Health health = Play.Find<Health>();
         Controller controller = Play.Find<Controller>();
         Play.Do("key D 450", "wait 1");
@@ -201,7 +194,7 @@ public class TutorialTests
     [Fact]
     public void Regeneration_heads_for_a_target_health_capped_at_the_maximum_and_a_hit_cancels_it()
     {
-        Playing();
+        Play.Playing();
         Health health = Play.Find<Health>();
         Inventory inventory = Play.Find<Inventory>();
         health.health = 40;
@@ -226,7 +219,7 @@ public class TutorialTests
     [Fact]
     public void Low_health_darkens_the_vignette_adds_grain_and_speeds_the_heart_and_normal_health_resets_them()
     {
-        Playing();
+        Play.Playing();
         Health health = Play.Find<Health>();
         Vignette vignette = Effect<Vignette>();
         health.health = 25;
@@ -251,7 +244,7 @@ public class TutorialTests
     [Fact]
     public void J11_f_strikes_a_match_that_burns_then_goes_out_and_with_none_the_counter_flashes_red()
     {
-        Playing();
+        Play.Playing();
         Matches matches = Play.Find<Matches>();
         Play.Do("key F", "wait 0.2");
         AssertFlashed(Color.red, matches.matches_counter);
@@ -269,7 +262,7 @@ public class TutorialTests
     [Fact]
     public void J14_props_change_layer_behind_triggers_show_their_subtitle_once_and_the_door_opens_and_closes()
     {
-        Playing();
+        Play.Playing();
         WorldObject shelf = Play.Find<WorldObject>();
         Stand(10, 0);
         Assert.All(shelf.srs, sr => Assert.Equal("Objects_up", sr.sortingLayerName));
@@ -295,7 +288,7 @@ public class TutorialTests
     [Fact]
     public void A_note_opens_full_screen_freezing_the_player_and_holstering_the_weapon_and_space_gives_them_back()
     {
-        Playing();
+        Play.Playing();
         Weapon weapon = GiveWeapon();
         HotBar hotBar = Play.Find<HotBar>();
         Stand(18.5f, 0);
@@ -314,7 +307,7 @@ public class TutorialTests
     [Fact]
     public void A_box_cracks_under_hits_then_breaks_into_remains_dropping_the_loot_its_roll_chose()
     {
-        Playing();
+        Play.Playing();
         Weapon weapon = GiveWeapon();
         DestroyableBox box = Play.Find<DestroyableBox>();
         // Thresholds above any roll give the first loot; thresholds below every roll give none.
@@ -346,7 +339,7 @@ public class TutorialTests
     [Fact]
     public void Lamps_break_once_the_blinking_one_flickers_the_radio_stops_props_sort_by_height_and_ambience_plays()
     {
-        Playing();
+        Play.Playing();
         Weapon weapon = GiveWeapon();
         DestroyableLight lamp = Play.Find<DestroyableLight>("Lamp");
         lamp.OnDestroyObject(10, weapon);

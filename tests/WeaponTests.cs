@@ -6,14 +6,6 @@ using Xunit;
 
 public class WeaponTests
 {
-    /// <summary>Scene 1 with the opening monologue skipped: the player has control.</summary>
-    static void Playing()
-    {
-        Play.Start(1);
-        Play.Do("wait 1.2", "key Space 100", "wait 1");
-    }
-
-    static Transform Player => Play.Find<Controller>().transform.parent;
     static HotBar HotBar => Play.Find<HotBar>();
     static BenchManager Bench => Play.Find<BenchManager>();
 
@@ -21,7 +13,7 @@ public class WeaponTests
 
     static void Stand(float x, float y)
     {
-        Player.position = new Vector3(x, y, 0);
+        Play.Player.position = new Vector3(x, y, 0);
         Play.Do("wait 0.1");
     }
 
@@ -37,7 +29,7 @@ public class WeaponTests
     [Fact]
     public void J12_weapons_are_drawn_after_their_scenes_and_the_revolver_shoots_the_zombie_it_lets_in()
     {
-        Playing();
+        Play.Playing();
         Controller controller = Play.Find<Controller>();
         Play.Do("key A 60", "wait 0.2", "button Interact", "wait 1");
         Assert.False(controller.enabled);
@@ -62,7 +54,7 @@ public class WeaponTests
     [Fact]
     public void An_empty_magazine_clicks_an_empty_reserve_flashes_red_and_a_reload_takes_one_round()
     {
-        Playing();
+        Play.Playing();
         R1879 revolver = Give<R1879>(Bench.craftElements_sideWeapon);
         Inventory inventory = Play.Find<Inventory>();
         revolver.ammo = 0;
@@ -81,7 +73,7 @@ public class WeaponTests
     [Fact]
     public void A_switch_draws_after_the_holster_sound_and_the_wheel_wraps_past_the_ends()
     {
-        Playing();
+        Play.Playing();
         MeleeWeapon club = Give<MeleeWeapon>(Bench.craftElements_melee);
         R1879 revolver = Give<R1879>(Bench.craftElements_sideWeapon);
         Play.Do("button Slot3");
@@ -102,7 +94,7 @@ public class WeaponTests
     [Fact]
     public void A_bullet_takes_its_damage_off_a_zombie_half_off_a_box_and_two_damage_upgrades_compound()
     {
-        Playing();
+        Play.Playing();
         R1879 revolver = Give<R1879>(Bench.craftElements_sideWeapon);
         DestroyableBox box = Object.FindObjectsOfType<DestroyableBox>().First(b => b.transform.position.x == -7);
         float health = box.health;
@@ -127,7 +119,7 @@ public class WeaponTests
     [Fact]
     public void A_swing_hits_each_target_in_reach_once()
     {
-        Playing();
+        Play.Playing();
         Give<MeleeWeapon>(Bench.craftElements_melee);
         DestroyableBox box = Object.FindObjectsOfType<DestroyableBox>().First(b => b.transform.position.x == -7);
         Zombie zombie = Object.Instantiate(Resources.Load<GameObject>("EnemyPrefab"), new Vector3(-7.2f, 1.5f, 0), Quaternion.identity)
@@ -144,7 +136,7 @@ public class WeaponTests
     [Fact]
     public void J13_monsters_come_from_behind_walk_to_the_player_and_hit_and_an_idle_zombie_notices_in_range()
     {
-        Playing();
+        Play.Playing();
         Play.Do("key A 560");
         Assert.Equal(4, Object.FindObjectsOfType<Zombie>().Length);
         Assert.True(Play.Find<Light2D>("MonstersLight").intensity < 1);
@@ -159,7 +151,7 @@ public class WeaponTests
     [Fact]
     public void A_hit_zombie_flinches_red_and_below_zero_hp_it_dies_and_is_removed()
     {
-        Playing();
+        Play.Playing();
         Zombie zombie = ZombieNear(-33);
         zombie.OnHit(10);
         Play.Do("wait 0.05");
@@ -178,7 +170,7 @@ public class WeaponTests
     [Fact]
     public void A_zombie_far_from_the_player_loses_it_but_the_tutorial_zombie_does_not()
     {
-        Playing();
+        Play.Playing();
         Zombie idle = ZombieNear(-33);
         GameObject door = Play.Find<Trigger_revolver>().zombie;
         door.SetActive(true);
@@ -195,7 +187,7 @@ public class WeaponTests
     [Fact]
     public void J15_the_bench_crafts_a_weapon_for_scrap_and_an_upgrade_changes_it()
     {
-        Playing();
+        Play.Playing();
         Play.Do("key LeftShift+Tab+CapsLock+X", "key A 480", "wait 0.2", "button Interact", "wait 1");
         Assert.True(Bench.isOpened);
         Assert.Equal(1, Play.Find<MainCam>().sizeToZoom);
@@ -221,7 +213,7 @@ public class WeaponTests
     [Fact]
     public void Too_little_scrap_flashes_red_and_the_confirm_dialog_is_dropped_by_escape_or_discard()
     {
-        Playing();
+        Play.Playing();
         Stand(-24, 0.5f);
         Play.Do("button Interact", "wait 0.3");
         AcceptWindow dialog = Play.Find<AcceptWindow>();
