@@ -253,16 +253,13 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get; private set; }
         internal static bool inFixedStep;
         static float frameDelta;
 
         internal static void BeginFrame(float dt)
         {
-            frameCount++;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
             frameDelta = dt * timeScale;
@@ -272,7 +269,6 @@ namespace UnityEngine
         {
             unscaledDeltaTime = frameDelta = time = unscaledTime = 0;
             timeScale = 1;
-            frameCount = 0;
         }
     }
 
@@ -292,24 +288,17 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
     public class WaitForSecondsRealtime : YieldInstruction { internal readonly float seconds; public WaitForSecondsRealtime(float time) => seconds = time; }
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
-    public class WaitUntil : YieldInstruction { internal readonly Func<bool> predicate; public WaitUntil(Func<bool> predicate) => this.predicate = predicate; }
-    public class WaitWhile : YieldInstruction { internal readonly Func<bool> predicate; public WaitWhile(Func<bool> predicate) => this.predicate = predicate; }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
         public float progress => isDone ? 1 : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
         internal void Finish()
         {
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 
@@ -381,8 +370,6 @@ namespace UnityEngine
                 case WaitForSecondsRealtime _: return !endOfFrame && Time.unscaledTime >= co.until - 1e-5f;
                 case Coroutine inner: return !endOfFrame && inner.done;
                 case AsyncOperation op: return !endOfFrame && op.isDone;
-                case WaitUntil w: return !endOfFrame && w.predicate();
-                case WaitWhile w: return !endOfFrame && !w.predicate();
                 default: return !endOfFrame;
             }
         }

@@ -47,7 +47,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => Up("key:" + key);
         public static bool GetButton(string name) => held.Contains("button:" + name);
         public static bool GetButtonDown(string name) => Down("button:" + name);
-        public static bool GetButtonUp(string name) => Up("button:" + name);
         static bool Down(string id) => held.Contains(id) && !before.Contains(id);
         static bool Up(string id) => !held.Contains(id) && before.Contains(id);
 

@@ -11,12 +11,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class Header : Attribute { public Header(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class Range : Attribute { public Range(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class Tooltip : Attribute { public Tooltip(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextArea : Attribute { public TextArea() { } public TextArea(int min, int max) { } }
     [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string name) { } }
     [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenu : Attribute { public string fileName; public string menuName; public int order; }
-    [AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
     public class Object
     {
@@ -55,7 +51,6 @@ namespace UnityEngine
         }
 
         public static T FindAnyObjectByType<T>() where T : Object => Engine.Find<T>().FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => Engine.Find<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find<T>().ToArray();
     }
 
@@ -130,19 +125,9 @@ namespace UnityEngine
             found.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t) Collect(child, includeInactive, found);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
 
         public bool CompareTag(string tag) => this.tag == tag;
 
-        public static GameObject Find(string name) => Engine.Find<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Find<Transform>().Select(t => t.gameObject).Where(g => g.tag == tag).ToArray();
@@ -161,7 +146,6 @@ namespace UnityEngine
         public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
     }
 
@@ -185,15 +169,6 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n || c.gameObject.name == n);
-        public int GetSiblingIndex() => parentField is null ? 0 : parentField.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if (parentField is null) return;
-            parentField.children.Remove(this);
-            parentField.children.Insert(Math.Clamp(index, 0, parentField.children.Count), this);
-        }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -226,12 +201,8 @@ namespace UnityEngine
             set => localRotation = parentField is null ? value : Quaternion.Inverse(parentField.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
-        public void Translate(Vector3 translation) => position += translation;
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
     }
 
     public class RectTransform : Transform { }
