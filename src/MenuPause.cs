@@ -113,9 +113,15 @@ public class MenuPause : MonoBehaviour
 
     public void LoadAllSaves()
     {
-        // The save folder must already exist, because GetDirectories throws if it does not.
-        // Entries are appended without clearing viewportContent.
-        string[] saveFolders = Directory.GetDirectories(Path.Combine(Application.persistentDataPath, "save"));
+        // The rows already listed go first, so each save folder is listed once.
+        foreach (Transform row in viewportContent.transform)
+        {
+            Destroy(row.gameObject);
+        }
+
+        // Before the first save there is no save folder, and the list stays empty.
+        string saveFolder = Path.Combine(Application.persistentDataPath, "save");
+        string[] saveFolders = Directory.Exists(saveFolder) ? Directory.GetDirectories(saveFolder) : new string[0];
 
         foreach (string savePath in saveFolders)
         {

@@ -51,6 +51,19 @@ public class PauseTests
     }
 
     [Fact]
+    public void J17_the_list_shows_each_save_once_and_is_empty_before_the_first_save_and_after_its_delete()
+    {
+        Play.Playing();
+        Play.Do("key Escape", "click Saves", "wait 0.1");
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<LoadSave>());
+        Play.Do("click Save", "wait 0.1", "click Saves", "wait 0.1", "click Saves", "wait 0.1");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<LoadSave>());
+        Play.Do("click LoadSave(Clone)", "wait 0.1", "click DeleteSave", "click Saves", "wait 0.1");
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<LoadSave>());
+        AssertNoException();
+    }
+
+    [Fact]
     public void Escape_closes_the_top_panel_first_and_time_stops_until_the_menu_closes()
     {
         Play.Playing();
