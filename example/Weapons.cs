@@ -306,12 +306,14 @@ public static partial class Scenes
     /// <summary>
     /// The workbench and its screen: the craft and modify sections (Tab switches them), each with a button per
     /// slot and a grid of cards, the confirm dialog, the scrap count and Back; all hidden until the bench opens.
+    /// The screen sits on the level's camera, so the kept camera carries it and its crafted and modified lists
+    /// into the next level, and a later level's screen goes with that level's duplicate camera.
     /// </summary>
     static void Workbench(float x, float y)
     {
         InteractableObject<Workbench>("Workbench", x, y, 0.6f);
 
-        Transform canvas = Add<Canvas>("BenchCanvas").transform;
+        Transform canvas = Add<Canvas>("BenchCanvas", LevelCamera.transform).transform;
         BenchManager manager = Add<BenchManager>("BenchManager", canvas);
         manager.audioSource_button = Source(manager.gameObject);
         manager.audioSource_other = Source(manager.gameObject);

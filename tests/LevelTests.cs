@@ -47,8 +47,13 @@ public class LevelTests
     [Fact]
     public void J18_walking_out_of_level_1_brings_the_player_and_everything_carried_to_the_level_2_spawn()
     {
-        Play.Start(1);
+        Play.Playing();
         Play.Do(Cheats);
+        // At the bench, the rifle is crafted (50 scrap) and its sight bought (15 scrap).
+        Play.Player.position = new Vector3(-24, 0.5f, 0);
+        Play.Do("wait 0.1", "button Interact", "wait 0.3", "click Винтовка G1898", "wait 0.3", "key Return", "wait 0.3");
+        Play.Do("key Tab", "wait 0.3", "click Самодельный прицел", "wait 0.3", "key Return", "wait 0.3", "click BenchBack");
+        Play.Player.position = Vector3.zero;
         // Right along the corridor until the loading screen shows; the tutorial stops the player on the way.
         float health = 0;
         for (int i = 0; i < 100 && health == 0; i++)
@@ -63,10 +68,19 @@ public class LevelTests
         Assert.Same(inventory, Play.Find<Inventory>());
         Assert.Single(Object.FindObjectsOfType<Controller>());
         Assert.Single(Object.FindObjectsOfType<LoadingScreen>());
-        Assert.Equal((100, 100, 10, 32, health), (inventory.ammo_amount, inventory.scrap_amount, inventory.medkit_amount, Play.Find<Matches>().matches_amount, Play.Find<Health>().health));
+        Assert.Equal((100, 35, 10, 32, health), (inventory.ammo_amount, inventory.scrap_amount, inventory.medkit_amount, Play.Find<Matches>().matches_amount, Play.Find<Health>().health));
         DemoLevelTransfer transfer = Play.Find<DemoLevelTransfer>();
-        Assert.Equal((100, 100, 10, 32, health), (transfer.ammo_amount, transfer.scrap_amount, transfer.medkit_amount, transfer.matches_amount, transfer.health));
+        Assert.Equal((100, 35, 10, 32, health), (transfer.ammo_amount, transfer.scrap_amount, transfer.medkit_amount, transfer.matches_amount, transfer.health));
         Assert.Equal((Play.Find<CountersHUD>().canvasGroup.alpha, Play.Find<HealthBar>().canvasGroup.alpha), (transfer.counters_alpha, transfer.healthbar_alpha));
+        // The level-2 bench holds the crafted rifle and its sight, and refuses both again.
+        BenchManager bench = Assert.Single(Object.FindObjectsOfType<BenchManager>());
+        Assert.Equal(("g1898", "aimdistance"), (Assert.Single(bench.craftedWeapons).name, Assert.Single(bench.modifiedElements).name));
+        Play.Player.position = new Vector3(-4, 1, 0);
+        Play.Do("wait 0.1", "button Interact", "wait 0.3", "click Винтовка G1898", "wait 0.3", "key Tab", "wait 0.3", "click Самодельный прицел", "wait 0.3");
+        Assert.True(bench.isOpened);
+        Assert.False(Play.Find<UnityEngine.UI.Button>("Самодельный прицел").interactable);
+        Assert.Null(Play.Find<AcceptWindow>().methodOnAccept);
+        Assert.Equal(35, inventory.scrap_amount);
     }
 
     [Fact]
@@ -92,6 +106,7 @@ public class LevelTests
         Assert.Equal(2, Scene);
         Assert.Contains("player (0.00, 0.00, 0.00) health 100", Play.Do("show"));
         Assert.Equal((100, 0), (Play.Find<Inventory>().ammo_amount, Play.Find<Inventory>().scrap_amount));
+        Assert.Equal("club", Assert.Single(Assert.Single(Object.FindObjectsOfType<BenchManager>()).craftedWeapons).name);
         Assert.False(transfer.hadDied);
         // The weapons are made again from the snapshot, each in its slot, the one in hands drawn.
         Assert.False(club);

@@ -34,6 +34,7 @@ public class PauseTests
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<PostProcessScript>());
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<NarrativeTutorial>());
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<GameManager>());
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<BenchManager>());
         Assert.Single(UnityEngine.Object.FindObjectsOfType<LoadingScreen>());
     }
 
