@@ -102,7 +102,7 @@ public static class Host
     static bool Visible(Transform t) =>
         t == null || (!(t.GetComponent<CanvasGroup>() is CanvasGroup group) || group.alpha > 0.01f) && Visible(t.parent);
 
-    /// <summary>The scene, every visible text, and the player's and each zombie's position and health.</summary>
+    /// <summary>The scene, every visible text, the player's and each zombie's position and health, and each placed room.</summary>
     public static string Show()
     {
         var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
@@ -114,6 +114,8 @@ public static class Host
             text.Append($"player {health.transform.position} health {health.health:0.#}\n");
         foreach (Zombie zombie in UnityEngine.Object.FindObjectsOfType<Zombie>())
             text.Append($"zombie {zombie.transform.position} hp {zombie.hp:0.#}\n");
+        foreach (RoomInstance room in UnityEngine.Object.FindObjectsOfType<RoomInstance>())
+            text.Append($"room {room.gameObject.name} {room.transform.position}\n");
         return text.ToString();
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Space, Return, Escape, Tab, CapsLock, LeftShift, RightShift, LeftControl, Backspace,
+        None, Space, Return, Escape, Tab, CapsLock, LeftShift, RightShift, LeftControl, LeftAlt, Backspace,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         Keypad0, Keypad1, Keypad2,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
@@ -45,7 +45,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains("key:" + key);
         public static bool GetKeyDown(KeyCode key) => Down("key:" + key);
         public static bool GetKeyUp(KeyCode key) => Up("key:" + key);
-        public static bool GetButton(string name) => held.Contains("button:" + name);
+        /// <summary>Fire2 also follows the left Alt key, as the input manager's defaults have it.</summary>
+        public static bool GetButton(string name) => held.Contains("button:" + name) || name == "Fire2" && GetKey(KeyCode.LeftAlt);
         public static bool GetButtonDown(string name) => Down("button:" + name);
         static bool Down(string id) => held.Contains(id) && !before.Contains(id);
         static bool Up(string id) => !held.Contains(id) && before.Contains(id);
