@@ -368,8 +368,11 @@ public class TutorialTests
         Transform barrel = Play.Find<LayerChanger>("Barrel").transform;
         Assert.Equal((-250, -200), (barrel.GetComponent<SpriteRenderer>().sortingOrder, barrel.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder));
         AmbientManager ambient = Play.Find<AmbientManager>();
+        // A clip the level started may end at any frame, so it is stopped first; then the idle source rolls its
+        // 10 % every frame until a clip plays (0.9^3600 that none does).
+        ambient.audioSource_wind.Stop();
         ambient.cd_wind = 0;
-        Play.Do("wait 3");
+        for (int i = 0; i < 600 && !ambient.audioSource_wind.isPlaying; i++) Play.Do("wait 0.1");
         Assert.Contains(ambient.audioSource_wind.clip, ambient.AMBIENT_WIND);
         Assert.True(ambient.audioSource_wind.isPlaying);
     }
