@@ -74,7 +74,7 @@ public class DestroyableBox : MonoBehaviour, IDestroyable {
             audioSource.volume = 0.5f;
             audioSource.pitch = Random.Range(minPitch, maxPitch);
         }
-        AudioClip clip_2 = audioClips_crack[Random.Range(0, audioClips_crack.Length - 1)];
+        AudioClip clip_2 = audioClips_crack[Random.Range(0, audioClips_crack.Length)];
         audioSource.PlayOneShot(clip_2);
         // One particle per point of damage, with the fraction dropped.
         _particleSystem.Emit((int)damage);

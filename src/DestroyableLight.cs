@@ -14,7 +14,7 @@ public class DestroyableLight : MonoBehaviour, IDestroyable {
         if (light2D.enabled) {
             AudioSource source = GetComponent<AudioSource>();
             source.pitch = Random.Range(minPitch, maxPitch);
-            AudioClip clip = audioClips_destroy[Random.Range(0, audioClips_destroy.Length - 1)];
+            AudioClip clip = audioClips_destroy[Random.Range(0, audioClips_destroy.Length)];
             source.PlayOneShot(clip);
             GetComponent<ParticleSystem>().Emit(Random.Range(15, 25));
             light2D.enabled = false;

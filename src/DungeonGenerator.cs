@@ -181,11 +181,12 @@ public class DungeonGenerator : MonoBehaviour
 
     private void ClearChildren()
     {
-        foreach (Transform child in transform)
+        // From the last child down, since each DestroyImmediate removes its child from the list at
+        // once. Unlike Destroy, which waits until the end of the frame, it removes the old rooms
+        // before the new ones are instantiated.
+        for (int i = transform.childCount - 1; i >= 0; i--)
         {
-            // Unlike Destroy, which waits until the end of the frame, DestroyImmediate removes the
-            // old rooms before the new ones are instantiated.
-            DestroyImmediate(child.gameObject);
+            DestroyImmediate(transform.GetChild(i).gameObject);
         }
     }
 }

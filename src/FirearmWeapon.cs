@@ -127,12 +127,12 @@ public class FirearmWeapon : Weapon
     public virtual void Reload()
     {
         // A reload is only started when the magazine isn't full and reserve ammo remains. An empty
-        // reserve with a non-full magazine shows NoAmmo instead.
+        // reserve with a non-full magazine shows NoAmmo instead, once per press.
         if(!isReloading && ammo<capacity && inv.ammo_amount>0)
         {
             StartCoroutine(ReloadSound());
         }
-        else if(inv.ammo_amount <= 0 && ammo<capacity)
+        else if(inv.ammo_amount <= 0 && ammo<capacity && Input.GetButtonDown("Reload"))
         {
             StartCoroutine(inv.NoAmmo());
         }

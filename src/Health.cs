@@ -145,7 +145,7 @@ public class Health : MonoBehaviour
     {
         // Trims the amount so health does not pass the cap. For example, at health 90, 20 becomes
         // 10 with maxHealth 100.
-        if(health + hpToRegen >= 100) 
+        if(health + hpToRegen >= maxHealth) 
             hpToRegen -= health + hpToRegen - maxHealth;
         // The global value is an absolute target health, with 0 meaning none is pending. For
         // example, from health 40, +20 gives a target of 60, and a further +10 while pending gives

@@ -33,6 +33,7 @@ public class Matches : MonoBehaviour
    private bool isLighted;
    [Header("Other")]
    private bool inTry;
+   private Coroutine blink;
    private Inventory inventory;
    void Start()
    {
@@ -77,7 +78,7 @@ public class Matches : MonoBehaviour
       else if (isLighted && !inTry && Random.Range(0, 100) < 1)
       {
          // Roughly a 1 in 100 chance per frame of a short flicker while lit.
-         StartCoroutine(Blink());
+         blink = StartCoroutine(Blink());
       }
 
       matches_counter.text = matches_amount.ToString();
@@ -106,7 +107,7 @@ public class Matches : MonoBehaviour
       matchLight.intensity = 0.3f;
       // The match burns for 7 to 11 seconds.
       yield return new WaitForSeconds(Random.Range(7f, 11f));
-      StopCoroutine(Blink());
+      if (blink != null) StopCoroutine(blink);
       matchLight.intensity = 0f;
       matchLight.enabled = false;
       isLighted = false;

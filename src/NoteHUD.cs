@@ -83,6 +83,7 @@ public class NoteHUD : MonoBehaviour
         if (weaponWasInHands)
         {
             hotBar.Unholster(weaponWasInHands, true);
+            weaponWasInHands = null;
         }
         hotBar.enabled = true;
 

@@ -102,6 +102,10 @@ public class Weapon : MonoBehaviour
 
     public virtual void Aim()
     {
+        if (!cursor)
+        {
+            cursor = FindAnyObjectByType<Cursor_GamePlay>();
+        }
 
         Vector3 positionXY = transform.position;
         Vector3 diff = cursor.transform.position - positionXY;
@@ -136,16 +140,12 @@ public class Weapon : MonoBehaviour
             mainCam.target = playerPos + diff2;
         }
 
-        if (!cursor)
-        {
-            cursor = FindAnyObjectByType<Cursor_GamePlay>();
-        }
         cursor.FadeIn();
     }
     protected void DefaultPos()
     {
 
-        transform.rotation = new Quaternion(0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
         anim.SetBool("isAim", false);
         isAim = false;
         player.GetComponent<Animator>().SetBool("isAim", false);

@@ -117,7 +117,7 @@ public class Zombie : MonoBehaviour, IDamageable {
             anim = GetComponent<Animator>();
         anim.SetBool("isWalk", true);
         audioSource.pitch = Random.Range(minPitch, maxPitch); ;
-        AudioClip clip = audioClips_spot[Random.Range(0, audioClips_spot.Length - 1)];
+        AudioClip clip = audioClips_spot[Random.Range(0, audioClips_spot.Length)];
         audioSource.PlayOneShot(clip);
     }
 
@@ -132,7 +132,7 @@ public class Zombie : MonoBehaviour, IDamageable {
         // After one idle sound the loop ends. It only reschedules when the source was busy.
         if (!audioSource.isPlaying && hp > 0) {
             audioSource.pitch = Random.Range(minPitch, maxPitch); ;
-            audioSource.PlayOneShot(audioClips_idle[Random.Range(0, audioClips_idle.Length - 1)]);
+            audioSource.PlayOneShot(audioClips_idle[Random.Range(0, audioClips_idle.Length)]);
         }
         else if (hp > 0) {
             StartCoroutine(IdleSound());

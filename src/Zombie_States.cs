@@ -64,7 +64,7 @@ public class Zombie_death : StateMachineBehaviour {
 
         zombieScript.audioSource.Stop();
         zombieScript.audioSource.pitch = Random.Range(zombieScript.minPitch, zombieScript.maxPitch);
-        AudioClip clip = zombieScript.audioClips_hit[Random.Range(0, zombieScript.audioClips_hit.Length - 1)];
+        AudioClip clip = zombieScript.audioClips_hit[Random.Range(0, zombieScript.audioClips_hit.Length)];
         zombieScript.audioSource.PlayOneShot(clip);
     }
 
@@ -92,7 +92,7 @@ public class Zombie_hit : StateMachineBehaviour {
         animator.speed = zombieScript.baseAnimSpeed;
         zombieScript.audioSource.Stop();
         zombieScript.audioSource.pitch = Random.Range(zombieScript.minPitch, zombieScript.maxPitch);
-        AudioClip clip = zombieScript.audioClips_hit[Random.Range(0, zombieScript.audioClips_hit.Length - 1)];
+        AudioClip clip = zombieScript.audioClips_hit[Random.Range(0, zombieScript.audioClips_hit.Length)];
         zombieScript.audioSource.PlayOneShot(clip);
     }
 
@@ -118,7 +118,7 @@ public class Zombie_idle : StateMachineBehaviour {
         // Stops the agent from rotating the transform, which would turn the 2D sprite.
         agent.updateRotation = false;
         agent.updateUpAxis = false;
-        animator.transform.parent.rotation = new Quaternion(0, 0, 0, 0);
+        animator.transform.parent.rotation = Quaternion.identity;
     }
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
@@ -144,8 +144,8 @@ public class Zombie_walk : StateMachineBehaviour {
     public float timeToLoseTarget;
     protected float distance;
     /// <summary>
-    /// Nothing in this class resets timer. Out-of-range time adds up across separate stretches and
-    /// later walk states.
+    /// Out-of-range time adds up across separate stretches of one chase, and is reset when the
+    /// zombie gives up.
     /// </summary>
     protected float timer;
 
@@ -160,7 +160,7 @@ public class Zombie_walk : StateMachineBehaviour {
         animator.speed = Mathf.Clamp(zombieScript.baseAnimSpeed / zombieScript.damagedFactor, 
                                      zombieScript.baseAnimSpeed, zombieScript.maxAnimSpeed);
         isTutorial = animator.GetComponent<Zombie>().isTutorial;
-        animator.transform.parent.rotation = new Quaternion(0, 0, 0, 0);
+        animator.transform.parent.rotation = Quaternion.identity;
     }
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
@@ -189,6 +189,7 @@ public class Zombie_walk : StateMachineBehaviour {
             // agent.
             animator.SetBool("isWalk", false);
             agent.destination = animator.transform.position;
+            timer = 0;
         }
     }
 }

@@ -302,6 +302,10 @@ public class TutorialTests
         Assert.DoesNotContain("NoteText", Play.Do("key Space", "wait 0.5", "show"));
         Assert.True(Play.Find<Controller>().enabled && hotBar.enabled && weapon.gameObject.activeSelf);
         Assert.Same(weapon, hotBar.weaponInHands);
+        // Put away after reading, the weapon stays away through the next note.
+        Play.Do("button Slot1", "wait 0.5", "button Interact", "wait 0.5", "key Space", "wait 0.5");
+        Assert.Null(hotBar.weaponInHands);
+        Assert.False(weapon.gameObject.activeSelf);
     }
 
     [Fact]

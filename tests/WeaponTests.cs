@@ -182,6 +182,10 @@ public class WeaponTests
         Play.Do("wait 2");
         Assert.False(idle.GetComponent<Animator>().GetBool("isWalk"));
         Assert.True(tutorial.GetComponent<Animator>().GetBool("isWalk"));
+        // Spotted again, it gives up only after the whole time once more.
+        idle.SpotPlayer();
+        Play.Do("wait 1");
+        Assert.True(idle.GetComponent<Animator>().GetBool("isWalk"));
     }
 
     [Fact]

@@ -178,7 +178,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                foreach (Transform child in go.transform) DestroyNow(child.gameObject);
+                foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 Physics2D.Leave(go);
                 foreach (Component c in go.components.ToList()) DestroyComponent(c);
                 go.destroyed = true;

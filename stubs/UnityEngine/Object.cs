@@ -167,7 +167,11 @@ namespace UnityEngine
         public Transform root => parentField is null ? this : parentField.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+        /// <summary>Walks the live list by index, so a child removed meanwhile shifts the rest under it, as in Unity.</summary>
+        public IEnumerator GetEnumerator()
+        {
+            for (int i = 0; i < children.Count; i++) yield return children[i];
+        }
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n || c.gameObject.name == n);
 
         public void SetParent(Transform p) => SetParent(p, true);
