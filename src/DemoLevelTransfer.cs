@@ -99,8 +99,8 @@ public class DemoLevelTransfer : MonoBehaviour
         
         if(controller != null) 
         {
-            controller.hands_l.gameObject.SetActive(true);
-            controller.hands_r.gameObject.SetActive(true);
+            controller.hands_l.gameObject.SetActive(hand_l);
+            controller.hands_r.gameObject.SetActive(hand_r);
         }
         if(healthScript != null) healthScript.health = health;
         if(inventory != null) {

@@ -132,8 +132,10 @@ public class GameManager : MonoBehaviour
     {
         if (!SaveSystem.SaveExists()) { Debug.Log(savePath); }
 
-        // SaveSystem.LoadGame returns null when savePath is not an existing folder.
+        // SaveSystem.LoadGame returns null when savePath is not an existing folder, and then
+        // nothing is loaded.
         GameData data = SaveSystem.LoadGame(savePath);
+        if (data == null) return;
 
         // The player root (the Controller's parent) moves, so the body stays on it.
         player.transform.parent.position = new Vector2(data.player.x, data.player.y);
@@ -148,6 +150,7 @@ public class GameManager : MonoBehaviour
         {
             Destroy(enemy);
         }
+        enemies.Clear();
 
         foreach (var enemy in data.enemies)
         {

@@ -19,6 +19,11 @@ public class LanguageUIElement : MonoBehaviour
         ChangeLanguage();
     }
 
+    private void OnDestroy()
+    {
+        Language.getInstance().Change -= ChangeLanguage;
+    }
+
     public void ChangeLanguage()
     {
         textInScene.text = Language.getLanguageData(path);

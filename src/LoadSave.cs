@@ -45,6 +45,7 @@ public class LoadSave : MonoBehaviour
         yield return screenshotRequest.SendWebRequest();
 
         Texture2D screeshotTexture = DownloadHandlerTexture.GetContent(screenshotRequest);
+        screenshotRequest.Dispose();
 
         string fileName = Path.GetFileName(savePath);
         

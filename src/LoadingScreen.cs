@@ -76,6 +76,8 @@ public class LoadingScreen : MonoBehaviour
         loadingOperation = SceneManager.LoadSceneAsync(ind);
     }
     void OnLoadScene(Scene scene, LoadSceneMode loadSceneMode){
+        // Once per LoadScene call: the next call subscribes again.
+        SceneManager.sceneLoaded -= OnLoadScene;
         // The menu's loading screen, the one kept, woke before any DemoLevelTransfer existed.
         if(!demoLevelTransfer) demoLevelTransfer = FindAnyObjectByType<DemoLevelTransfer>();
 

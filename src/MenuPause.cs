@@ -86,9 +86,9 @@ public class MenuPause : MonoBehaviour
             Directory.CreateDirectory(saveFolder);
         }
 
-        // DateTime.Now.ToString() depends on the culture. The folder-name parsing below expects
-        // the same 10-character date prefix that LoadSave reads.
-        string date = DateTime.Now.ToString();
+        // A fixed dd.MM.yyyy date, whatever the culture: the folder-name parsing below expects the
+        // same 10-character date prefix that LoadSave reads.
+        string date = DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         // ':' cannot appear in Windows folder names, so the time separators become '-'.
         saveFolder = Path.Combine(saveFolder, date.Replace(':', '-'));
 

@@ -4,8 +4,8 @@ using UnityEngine;
 public static class SaveSystem
 {
     /// <summary>
-    /// Captured once, when the class is first used. SaveExists checks this folder, not the per-save
-    /// folder.
+    /// Captured once, when the class is first used. SaveExists checks the save folder in it, which
+    /// the first save creates, not the per-save folder.
     /// </summary>
     private static string path = Application.persistentDataPath;
     public static void SaveGame(GameData data, string savePath)
@@ -37,6 +37,6 @@ public static class SaveSystem
 
     public static bool SaveExists()
     {
-        return Directory.Exists(path);
+        return Directory.Exists(Path.Combine(path, "save"));
     }
 }

@@ -114,17 +114,16 @@ public class SettingsManager : MonoBehaviour
 
     private void LoadMasterVolume()
     {
-        // Convert.ToBoolean maps the stored 0 or 1 to false or true.
-        bool sound = System.Convert.ToBoolean(PlayerPrefs.GetInt("muteMasterVolume"));
-        SetMuteMasterVolume(sound);
+        // The stored flag is 1 for a mute, so there is sound when it is 0.
+        bool sound = !System.Convert.ToBoolean(PlayerPrefs.GetInt("muteMasterVolume"));
 
-        // The slider is set after the mute call, so any SetMasterVolume inside that call reads the
-        // earlier slider value.
+        // The slider is set before the mute call, so the stored volume is the one applied and kept.
         sliders[0].value = PlayerPrefs.GetFloat("masterVolume");
+        SetMuteMasterVolume(sound);
 
         if (!sound)
         {
-            SetMasterVolume();
+            toggles[0].isOn = false;
         }
     }
 
@@ -162,14 +161,14 @@ public class SettingsManager : MonoBehaviour
 
     private void LoadSFXVolume()
     {
-        bool sound = System.Convert.ToBoolean(PlayerPrefs.GetInt("muteSFXVolume"));
-        SetMuteSFXVolume(sound);
+        bool sound = !System.Convert.ToBoolean(PlayerPrefs.GetInt("muteSFXVolume"));
 
         sliders[1].value = PlayerPrefs.GetFloat("sfxVolume");
+        SetMuteSFXVolume(sound);
 
         if (!sound)
         {
-            SetSFXVolume();
+            toggles[1].isOn = false;
         }
     }
 
@@ -182,8 +181,8 @@ public class SettingsManager : MonoBehaviour
 
         PlayerPrefs.SetInt("muteSFXVolume", 0);
         toggles[1].isOn = true;
-        // Every channel setter applies master again, which also clears the master mute flag.
-        SetMasterVolume();
+        // Every channel setter applies master again, keeping its mute.
+        SetMuteMasterVolume(toggles[0].isOn);
     }
 
     public void SetMuteSFXVolume(bool sound)
@@ -201,14 +200,14 @@ public class SettingsManager : MonoBehaviour
     
     private void LoadMusicVolume()
     {
-        bool sound = System.Convert.ToBoolean(PlayerPrefs.GetInt("muteMusicVolume"));
-        SetMuteMusicVolume(sound);
+        bool sound = !System.Convert.ToBoolean(PlayerPrefs.GetInt("muteMusicVolume"));
 
         sliders[2].value = PlayerPrefs.GetFloat("musicVolume");
+        SetMuteMusicVolume(sound);
 
         if (!sound)
         {
-            SetMusicVolume();
+            toggles[2].isOn = false;
         }
     }
 
@@ -221,7 +220,7 @@ public class SettingsManager : MonoBehaviour
 
         PlayerPrefs.SetInt("muteMusicVolume", 0);
         toggles[2].isOn = true;
-        SetMasterVolume();
+        SetMuteMasterVolume(toggles[0].isOn);
     }
 
     public void SetMuteMusicVolume(bool sound)
@@ -239,14 +238,14 @@ public class SettingsManager : MonoBehaviour
 
     private void LoadAmbientVolume()
     {
-        bool sound = System.Convert.ToBoolean(PlayerPrefs.GetInt("muteAmbientVolume"));
-        SetMuteAmbientVolume(sound);
+        bool sound = !System.Convert.ToBoolean(PlayerPrefs.GetInt("muteAmbientVolume"));
 
         sliders[3].value = PlayerPrefs.GetFloat("ambientVolume");
+        SetMuteAmbientVolume(sound);
 
         if (!sound)
         {
-            SetAmbientVolume();
+            toggles[3].isOn = false;
         }
     }
     public void SetAmbientVolume()
@@ -258,7 +257,7 @@ public class SettingsManager : MonoBehaviour
 
         PlayerPrefs.SetInt("muteAmbientVolume", 0);
         toggles[3].isOn = true;
-        SetMasterVolume();
+        SetMuteMasterVolume(toggles[0].isOn);
     }
 
     public void SetMuteAmbientVolume(bool sound)
@@ -276,14 +275,14 @@ public class SettingsManager : MonoBehaviour
 
     private void LoadInterfaceVolume()
     {
-        bool sound = System.Convert.ToBoolean(PlayerPrefs.GetInt("muteInterfaceVolume"));
-        SetMuteInterfaceVolume(sound);
+        bool sound = !System.Convert.ToBoolean(PlayerPrefs.GetInt("muteInterfaceVolume"));
 
         sliders[4].value = PlayerPrefs.GetFloat("interfaceVolume");
+        SetMuteInterfaceVolume(sound);
 
         if (!sound)
         {
-            SetInterfaceVolume();
+            toggles[4].isOn = false;
         }
     }
     public void SetInterfaceVolume()
@@ -295,7 +294,7 @@ public class SettingsManager : MonoBehaviour
 
         PlayerPrefs.SetInt("muteInterfaceVolume", 0);
         toggles[4].isOn = true;
-        SetMasterVolume();
+        SetMuteMasterVolume(toggles[0].isOn);
     }
 
     public void SetMuteInterfaceVolume(bool sound)

@@ -65,13 +65,23 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void Volumes_are_kept_across_a_restart()
+    public void Volumes_and_mutes_are_kept_across_a_restart()
     {
+        string[] muted = { "Master", "SFX", "Music", "Interface" };
         Play.Start();
+        foreach (string name in muted) Play.Do($"set {name}Volume 0.5", $"set Mute{name} off");
+        // Moving another channel keeps the master mute.
         Play.Do("set AmbientVolume 0.5");
+        Assert.Equal(-60, Db("masterVolume"), 3);
         Play.Restart();
         Assert.Equal(0.5f, Play.Find<Slider>("AmbientVolume").value);
         Assert.Equal(-6.02f, Db("ambientVolume"), 2);
+        foreach (string name in muted)
+        {
+            string key = name.ToLower() + "Volume";
+            Assert.Equal((0.5f, 0.5f, false, 1), (Play.Find<Slider>(name + "Volume").value, PlayerPrefs.GetFloat(key), Play.Find<Toggle>("Mute" + name).isOn, PlayerPrefs.GetInt("mute" + name + "Volume")));
+            Assert.Equal(-60, Db(key), 3);
+        }
     }
 
     [Fact]
@@ -143,20 +153,21 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J4_continue_loads_the_game_when_the_data_folder_exists()
+    public void J4_continue_loads_the_game_when_a_save_exists()
     {
         Play.Start();
-        Directory.CreateDirectory(Play.Data);
+        Directory.CreateDirectory(Path.Combine(Play.Data, "save"));
         Play.Do("click Continue");
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
-    public void Continue_does_nothing_without_the_data_folder()
+    public void Continue_does_nothing_without_a_save()
     {
         Play.Start();
+        // As on a fresh install, the data folder is there and holds no save.
+        Directory.CreateDirectory(Play.Data);
         Play.Do("click Continue", "wait 1");
-        Assert.False(Directory.Exists(Play.Data));
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
     }
 

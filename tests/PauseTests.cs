@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -36,6 +38,11 @@ public class PauseTests
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<GameManager>());
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<BenchManager>());
         Assert.Single(UnityEngine.Object.FindObjectsOfType<LoadingScreen>());
+        var loaded = (Delegate)typeof(SceneManager).GetField("sceneLoaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.DoesNotContain(loaded.GetInvocationList(), handler => handler.Target is LoadingScreen);
+        // The level's labels went with it, and a language change reaches only the live ones.
+        Play.Do("set Language English");
+        Assert.All(Language.getInstance().Change.GetInvocationList(), handler => Assert.True((LanguageUIElement)handler.Target));
     }
 
     [Fact]
@@ -122,8 +129,11 @@ public class PauseTests
     public void The_list_reads_name_date_and_time_from_the_folder_the_load_menu_shows_the_icon_and_delete_removes_both()
     {
         Play.Playing();
+        // Where dates have slashes, the folder still takes the dd.MM.yyyy name.
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         Play.Do("key Escape", "click Save", "wait 0.1");
         string folder = Path.GetFileName(Assert.Single(Saves()));
+        Assert.Matches(@"^\d\d\.\d\d\.\d{4} \d\d-\d\d-\d\d$", folder);
         Play.Start(1, keepData: true);
         Play.Do("key Escape", "click Saves", "click LoadSave(Clone)", "wait 0.1");
         Assert.Equal((folder, folder[..10], folder[11..]), (Text("SaveName"), Text("SaveDate"), Text("SaveTime")));
@@ -134,6 +144,18 @@ public class PauseTests
         Assert.Empty(Saves());
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<LoadSave>());
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<LoadMenu>());
+    }
+
+    [Fact]
+    public void A_save_gone_from_disk_loads_nothing()
+    {
+        Play.Playing();
+        Play.Do("key Escape", "click Save", "wait 0.1", "click Saves", "click LoadSave(Clone)", "wait 0.1");
+        Directory.Delete(Assert.Single(Saves()), true);
+        Vector3 at = Play.Player.position;
+        Play.Do("click LoadGame", "wait 0.1");
+        Assert.Equal(at, Play.Player.position);
+        AssertNoException();
     }
 
     [Fact]
