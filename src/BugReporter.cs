@@ -20,7 +20,7 @@ public class BugReporter : MonoBehaviour {
 
     [Header("SMTP Settings")]
     public string smtpServer = "smtp.yandex.com";
-    public int smtpPort = 465;
+    public int smtpPort = 587;
     public string emailFrom = "feedback.sender";
     private string emailPassword = "SMTP_PASSWORD_PLACEHOLDER";
     public string emailTo = "feedback.inbox";
@@ -63,8 +63,7 @@ public class BugReporter : MonoBehaviour {
             statusText.text = "Опишите баг перед отправкой!";
             return;
         }
-        // _timer grows at half the unscaled time, so a cooldown of 60 takes about 120 real
-        // seconds.
+        // _timer grows with the unscaled time, so a cooldown of 60 takes 60 real seconds.
         if (_timer < _emailCooldown) {
             statusText.text = $"Подождите еще {Mathf.RoundToInt(_emailCooldown - _timer)} секунд";
             return;
@@ -74,8 +73,6 @@ public class BugReporter : MonoBehaviour {
 
     IEnumerator StartSending() {
         yield return new WaitForEndOfFrame();
-        _timer = 0;
-        StartCoroutine(WaitForTimer());
         statusText.text = "Отправка...";
         sendButton.interactable = false;
 
@@ -91,6 +88,9 @@ public class BugReporter : MonoBehaviour {
             // Unity APIs are read here on the main thread. The mail thread only uses the stored
             // string.
             systemInfo = GetSystemInfo();
+            // The cooldown starts once, with the send, not on each restart.
+            _timer = 0;
+            StartCoroutine(WaitForTimer());
             // The blocking SMTP call, with a timeout of up to 10 seconds, runs off the main thread
             // so the game keeps running.
             var t = new Thread(delegate () { SendEmail(bugDescriptionInput.text); });
@@ -102,7 +102,7 @@ public class BugReporter : MonoBehaviour {
         yield return new WaitForEndOfFrame();
         if (_timer < _emailCooldown) {
             // Unscaled time keeps counting while the game is paused.
-            _timer += Time.unscaledDeltaTime / 2;
+            _timer += Time.unscaledDeltaTime;
             StartCoroutine(WaitForTimer());
         }
     }
@@ -112,29 +112,26 @@ public class BugReporter : MonoBehaviour {
     /// </summary>
     void SendEmail(string message) {
         try {
-            var client = new SmtpClient(smtpServer) {
+            // Disposed when the try block ends, whether the send succeeds or throws.
+            using var client = new SmtpClient(smtpServer) {
                 Port = smtpPort,
                 Credentials = new NetworkCredential(emailFrom, emailPassword),
                 EnableSsl = true,
                 Timeout = 10000
             };
 
-            MailMessage mail = new MailMessage() {
+            using MailMessage mail = new MailMessage() {
                 From = new MailAddress(emailFrom),
                 Subject = emailSubject,
                 Body = message + systemInfo,
                 IsBodyHtml = false
             };
-            Stream ms = new MemoryStream(screenshotBytes);
+            using Stream ms = new MemoryStream(screenshotBytes);
             mail.Attachments.Add(new Attachment(ms, "bug.png"));
 
             mail.To.Add(emailTo);
 
             client.Send(mail);
-            client.Dispose();
-            mail.Attachments.Dispose();
-            mail.Dispose();
-            ms.Dispose();
             // Clearing the bytes makes the next report take a fresh screenshot.
             screenshotBytes = null;
             UnityMainThreadDispatcher.Instance().Enqueue(() => {
@@ -144,6 +141,7 @@ public class BugReporter : MonoBehaviour {
             });
         }
         catch (Exception ex) {
+            screenshotBytes = null;
             UnityMainThreadDispatcher.Instance().Enqueue(() => {
                 statusText.text = "Ошибка: " + ex.Message;
                 sendButton.interactable = true;
@@ -164,7 +162,8 @@ public class BugReporter : MonoBehaviour {
         Texture2D texture = new Texture2D(Screen.width, Screen.height);
         texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         texture.Apply();
-        screenshotBytes = texture.EncodeToJPG();
+        screenshotBytes = texture.EncodeToPNG();
+        Destroy(texture);
 
         if (menuPause)
             menuPause.canvasGroup.alpha = 1;
