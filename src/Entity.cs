@@ -4,7 +4,7 @@ public class Entity : MonoBehaviour {
     /// <summary>
     /// Does nothing here. Subclasses override it.
     /// </summary>
-    public virtual void ChangeSoringOrder(int sortingOrder) {
+    public virtual void ChangeSortingOrder(int sortingOrder) {
 
     } 
 }

@@ -123,11 +123,11 @@ public class Inventory : MonoBehaviour
 
          foreach (Interactable element in interactablesNear)
          {
-            float distancelel = Vector2.Distance(element.transform.position, transform.position);
+            float distance = Vector2.Distance(element.transform.position, transform.position);
 
-            if (distancelel < minDistance || minDistance == 0f)
+            if (distance < minDistance || minDistance == 0f)
             {
-               minDistance = distancelel;
+               minDistance = distance;
                minInteractableNew = element;
             }
          }

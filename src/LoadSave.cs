@@ -44,7 +44,7 @@ public class LoadSave : MonoBehaviour
 
         yield return screenshotRequest.SendWebRequest();
 
-        Texture2D screeshotTexture = DownloadHandlerTexture.GetContent(screenshotRequest);
+        Texture2D screenshotTexture = DownloadHandlerTexture.GetContent(screenshotRequest);
         screenshotRequest.Dispose();
 
         string fileName = Path.GetFileName(savePath);
@@ -54,13 +54,13 @@ public class LoadSave : MonoBehaviour
         string date = fileName.Substring(0, 10);
         string time = fileName.Substring(11);
 
-        loadMenu.SetInfo(Path.GetFileName(savePath), date, time, screeshotTexture, savePath, gameObject);
+        loadMenu.SetInfo(Path.GetFileName(savePath), date, time, screenshotTexture, savePath, gameObject);
     }
 
-    public void SetInfo(string name, string data, string time, string path)
+    public void SetInfo(string name, string date, string time, string path)
     {
         nameText.text = name;
-        dataText.text = data;
+        dataText.text = date;
         timeText.text = time;
 
         savePath = path;

@@ -4,7 +4,7 @@ public class Matches_pack : Item
 {
    public override void OnInteract()
    {
-      Inventory player = FindAnyObjectByType<Inventory>();
+      Inventory inventory = FindAnyObjectByType<Inventory>();
       Matches player_matches = FindAnyObjectByType<Matches>();
 
       // Already full: flash the counter yellow and leave the pack in the world untouched.
@@ -21,11 +21,11 @@ public class Matches_pack : Item
          amount -= canBeTaken;
          player_matches.matches_amount += canBeTaken;
          AdderShow(canBeTaken, player_matches.matches_amount);
-         player.GetComponent<AudioSource>().PlayOneShot(takeSound);
+         inventory.GetComponent<AudioSource>().PlayOneShot(takeSound);
          return;
       }
       player_matches.matches_amount += amount;
-      player.GetComponent<AudioSource>().PlayOneShot(takeSound);
+      inventory.GetComponent<AudioSource>().PlayOneShot(takeSound);
       AdderShow(amount, player_matches.matches_amount);
       Destroy(gameObject);
    }

@@ -88,22 +88,22 @@ public class MenuPause : MonoBehaviour
 
         // A fixed dd.MM.yyyy date, whatever the culture: the folder-name parsing below expects the
         // same 10-character date prefix that LoadSave reads.
-        string date = DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+        string dateTime = DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         // ':' cannot appear in Windows folder names, so the time separators become '-'.
-        saveFolder = Path.Combine(saveFolder, date.Replace(':', '-'));
+        saveFolder = Path.Combine(saveFolder, dateTime.Replace(':', '-'));
 
         // Names only go down to the second, so a second save within the same second is skipped.
         if (!Directory.Exists(saveFolder))
         {
-            string date2 = date.Substring(0, 10);
-            string time = date.Substring(11);
+            string date = dateTime.Substring(0, 10);
+            string time = dateTime.Substring(11);
 
-            CreateLoadSave(date, date2, time, saveFolder);
+            CreateLoadSave(dateTime, date, time, saveFolder);
             
             Directory.CreateDirectory(saveFolder);
 
             #region SAVE GAME
-            GameManager.Instance.SaveGame(saveFolder, date2, time);
+            GameManager.Instance.SaveGame(saveFolder, date, time);
             #endregion
             
             // The screenshot goes into the same folder; LoadSave later reads icon.png from there.

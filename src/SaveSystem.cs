@@ -16,8 +16,8 @@ public static class SaveSystem
         // becomes Saves/Slot1/save.json.
         savePath =  Path.Combine(savePath, "save.json");
 
-        string jsonPath = JsonUtility.ToJson(data, true);
-        File.WriteAllText(savePath, jsonPath);
+        string json = JsonUtility.ToJson(data, true);
+        File.WriteAllText(savePath, json);
     }
 
     public static GameData LoadGame(string savePath)
@@ -26,8 +26,8 @@ public static class SaveSystem
         // throws.
         if(Directory.Exists(savePath))
         {
-            string jsonPath = File.ReadAllText(savePath + "/save.json");
-            return JsonUtility.FromJson<GameData>(jsonPath);
+            string json = File.ReadAllText(savePath + "/save.json");
+            return JsonUtility.FromJson<GameData>(json);
         }
         else
         {

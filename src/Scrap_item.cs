@@ -4,12 +4,12 @@ public class Scrap_item : Item
 {
    public override void OnInteract()
    {
-      Inventory player = FindAnyObjectByType<Inventory>();
+      Inventory inventory = FindAnyObjectByType<Inventory>();
 
       // Scrap has no maximum, so the whole pickup is always taken.
-      player.scrap_amount += amount;
-      player.GetComponent<AudioSource>().PlayOneShot(takeSound);
-      AdderShow(amount, player.scrap_amount);
+      inventory.scrap_amount += amount;
+      inventory.GetComponent<AudioSource>().PlayOneShot(takeSound);
+      AdderShow(amount, inventory.scrap_amount);
       Destroy(gameObject);
    }
 }

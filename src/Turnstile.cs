@@ -23,7 +23,7 @@ internal class TestLinq
         var validEnemies = testEnemies.Where(enemy => enemy.health == 100).ToList();
 
         //test 2
-        var enemeyNames = testEnemies.Select(enemy => enemy.name).ToList();
+        var enemyNames = testEnemies.Select(enemy => enemy.name).ToList();
 
         //test 3
         var sortedEnemies = testEnemies.OrderByDescending(enemy => enemy.health);
@@ -32,6 +32,6 @@ internal class TestLinq
         bool hasBoss = testEnemies.Any(enemy => enemy.boss);
 
         //test 5
-        int countAlive = testEnemies.Count(enemy => enemy.health <= 0);
+        int countDead = testEnemies.Count(enemy => enemy.health <= 0);
     }
 }
