@@ -206,16 +206,16 @@ public class BenchManager : MonoBehaviour
     protected void AcceptUpgrade(ScriptableObject scriptableObject, Button button)
     {
         // Expects a BenchElement; any other asset gives null here.
-        BenchElement BE = scriptableObject as BenchElement;
+        BenchElement benchElement = scriptableObject as BenchElement;
 
         // Modify
-        hotBar.slots[indexOfWeapon].ModifyWeapon(BE);
+        hotBar.slots[indexOfWeapon].ModifyWeapon(benchElement);
 
         // Decrease scrap amount
-        inventory.scrap_amount -= BE.price;
+        inventory.scrap_amount -= benchElement.price;
 
         // Save operated object
-        modifiedElements.Add(BE);
+        modifiedElements.Add(benchElement);
 
         // Make button inactive
         button.interactable = false;
@@ -277,18 +277,18 @@ public class BenchManager : MonoBehaviour
 
     public void AcceptCraft(ScriptableObject scriptableObject, Button button)
     {
-        CraftElement CE = scriptableObject as CraftElement;
+        CraftElement craftElement = scriptableObject as CraftElement;
 
         // Decrease scrap amount
-        inventory.scrap_amount -= CE.price;
+        inventory.scrap_amount -= craftElement.price;
 
         // Save operated object
-        craftedWeapons.Add(CE);
+        craftedWeapons.Add(craftElement);
 
         // Craft
-        Weapon weaponInstance = Instantiate(CE.weaponInScene, FindAnyObjectByType<Controller>().transform.GetChild(0)).GetComponent<Weapon>();
+        Weapon weaponInstance = Instantiate(craftElement.weaponInScene, FindAnyObjectByType<Controller>().transform.GetChild(0)).GetComponent<Weapon>();
         // The new instance replaces whatever reference the matching slot held.
-        switch (CE.typeOfWeapon)
+        switch (craftElement.typeOfWeapon)
         {
             case CraftElement.TypeOfWeapon.mainWeapon:
                 hotBar.slots[0] = weaponInstance;

@@ -74,8 +74,8 @@ public class DestroyableBox : MonoBehaviour, IDestroyable {
             audioSource.volume = 0.5f;
             audioSource.pitch = Random.Range(minPitch, maxPitch);
         }
-        AudioClip clip_2 = audioClips_crack[Random.Range(0, audioClips_crack.Length)];
-        audioSource.PlayOneShot(clip_2);
+        AudioClip clip = audioClips_crack[Random.Range(0, audioClips_crack.Length)];
+        audioSource.PlayOneShot(clip);
         // One particle per point of damage, with the fraction dropped.
         _particleSystem.Emit((int)damage);
         health -= damage;
@@ -109,10 +109,10 @@ public class DestroyableBox : MonoBehaviour, IDestroyable {
     }
 
     private GameObject SetLoot() {
-        float num = Random.Range(0f, 1f);
-        foreach (float x in chances.Keys) {
-            if (num < x)
-                return chances[x];
+        float roll = Random.Range(0f, 1f);
+        foreach (float chance in chances.Keys) {
+            if (roll < chance)
+                return chances[chance];
         }
         return null;
     }

@@ -84,13 +84,13 @@ public class FirearmWeapon : Weapon
             // gives 1.
             bullet.SetChars(damage / statFactors[BenchElement.KindOfStat.damage], bulletSpeed, player.localScale.x / 1.3f, this);
 
-            Transform b = bullet.transform;
+            Transform bulletTransform = bullet.transform;
 
             // Spread is random within ±weaponSpreadAngles scaled by the spread factor. For
             // example, 10° at factor 0.5 gives ±5°.
-            float randZ = b.rotation.eulerAngles.z + Random.Range(-weaponSpreadAngles, weaponSpreadAngles) * statFactors[BenchElement.KindOfStat.spread];
+            float randZ = bulletTransform.rotation.eulerAngles.z + Random.Range(-weaponSpreadAngles, weaponSpreadAngles) * statFactors[BenchElement.KindOfStat.spread];
 
-            b.rotation = Quaternion.Euler(0, 0, randZ);
+            bulletTransform.rotation = Quaternion.Euler(0, 0, randZ);
 
             audioSource.volume = 0.75f;
             audioSource.pitch = fireSoundPitch;

@@ -83,21 +83,21 @@ public class HotBar : MonoBehaviour
       {
          if (weaponInHands)
          {
-            int currentI = slots.IndexOf(weaponInHands);
+            int currentIndex = slots.IndexOf(weaponInHands);
             for (int i = 0; i < 2; i++)
             {
-               currentI -= (int)scrollSpeed;
-               if (currentI > 2)
+               currentIndex -= (int)scrollSpeed;
+               if (currentIndex > 2)
                {
-                  currentI = 0;
+                  currentIndex = 0;
                }
-               else if (currentI < 0)
+               else if (currentIndex < 0)
                {
-                  currentI = 2;
+                  currentIndex = 2;
                }
-               if (slots[currentI])
+               if (slots[currentIndex])
                {
-                  StartCoroutine(CallSlot(slots[currentI]));
+                  StartCoroutine(CallSlot(slots[currentIndex]));
                }
             }
          }

@@ -57,7 +57,7 @@ public class Item : Interactable
     protected void AdderShow(int amountToAdd, int totalAmount){
         // Labels are parented under the object tagged AdderPanel, which is found in Start.
         GameObject adder = Instantiate(adderPrefab, panel.transform);
-        Adder adderZip = adder.GetComponent<Adder>();
-        adderZip.SetAmount(amountToAdd.ToString(), totalAmount.ToString());
+        Adder adderLabel = adder.GetComponent<Adder>();
+        adderLabel.SetAmount(amountToAdd.ToString(), totalAmount.ToString());
     }
 }

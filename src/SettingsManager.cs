@@ -337,16 +337,16 @@ public class SettingsManager : MonoBehaviour
     public void LoadResolution()
     {
         resolutionsToCheck = Screen.resolutions;
-        List<string> tempList = new List<string>();
+        List<string> resolutionOptions = new List<string>();
         int currentResolutionIndex = 0;
 
         foreach (Resolution resolution in resolutionsToCheck)
         {
             string resolutionOption = resolution.width.ToString() + "x" + resolution.height.ToString();
 
-            if (!tempList.Contains(resolutionOption))
+            if (!resolutionOptions.Contains(resolutionOption))
             {
-                tempList.Add(resolutionOption);
+                resolutionOptions.Add(resolutionOption);
                 resolutions.Add(resolution);
 
                 // Picks the saved size if both keys exist, else the monitor's native size. If
@@ -355,21 +355,21 @@ public class SettingsManager : MonoBehaviour
                 {
                     if ((resolution.width == PlayerPrefs.GetInt("width")) && (resolution.height == PlayerPrefs.GetInt("height")))
                     {
-                        currentResolutionIndex = tempList.Count - 1;
+                        currentResolutionIndex = resolutionOptions.Count - 1;
                     }
                 }
                 else
                 {
                     if ((resolution.width == Display.main.systemWidth) && (resolution.height == Display.main.systemHeight))
                     {
-                        currentResolutionIndex = tempList.Count - 1;
+                        currentResolutionIndex = resolutionOptions.Count - 1;
                     }
                 }
             }
         }
 
         dropdownResolution.ClearOptions();
-        dropdownResolution.AddOptions(tempList);
+        dropdownResolution.AddOptions(resolutionOptions);
         dropdownResolution.value = currentResolutionIndex;
         dropdownResolution.RefreshShownValue();
 

@@ -10,10 +10,10 @@ public class Trigger_door : MonoBehaviour
         {
             if (hit.tag == "Player")
             {
-                var narrTut = FindAnyObjectByType<NarrativeTutorial>();
+                var narrativeTutorial = FindAnyObjectByType<NarrativeTutorial>();
                 // Fires once. The coroutine runs on this object and passes the key interaction
                 // with 7.
-                StartCoroutine(narrTut.SubtitlesShow("interaction", 7));
+                StartCoroutine(narrativeTutorial.SubtitlesShow("interaction", 7));
                 hasWorked = true;
             }
         }

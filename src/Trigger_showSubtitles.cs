@@ -12,10 +12,10 @@ public class Trigger_showSubtitles : MonoBehaviour
         {
             if (hit.tag == "Player")
             {
-                var narrTut = FindAnyObjectByType<NarrativeTutorial>();
+                var narrativeTutorial = FindAnyObjectByType<NarrativeTutorial>();
                 // The coroutine runs on this trigger, so disabling or destroying this object stops
                 // it.
-                StartCoroutine(narrTut.SubtitlesShow(line, time));
+                StartCoroutine(narrativeTutorial.SubtitlesShow(line, time));
 
                 hasWorked = true;
             }

@@ -128,16 +128,16 @@ public class Weapon : MonoBehaviour
             mainCam.isFollowingPlayer = false;
             mainCam.speed = mainCam.aimSpeed;
             Vector2 playerPos = player.transform.position + Vector3.up*0.5f;
-            Vector2 diff2 = (Vector2)cursor.transform.position - playerPos;
+            Vector2 cursorOffset = (Vector2)cursor.transform.position - playerPos;
 
             // The target is 0.5 above the player plus the cursor offset divided by
             // aimDistanceFactor and clamped to maxAimDistance. For example, a cursor 6 right with
             // factor 2 and max 2 gives 3, clamped to 2.
-            diff2 /= aimDistanceFactor;
+            cursorOffset /= aimDistanceFactor;
 
-            diff2 = Vector2.ClampMagnitude(diff2, maxAimDistance);
+            cursorOffset = Vector2.ClampMagnitude(cursorOffset, maxAimDistance);
 
-            mainCam.target = playerPos + diff2;
+            mainCam.target = playerPos + cursorOffset;
         }
 
         cursor.FadeIn();
@@ -183,14 +183,14 @@ public class Weapon : MonoBehaviour
         // kindsOfStat and amounts are parallel arrays, so amounts must be at least as long.
         for(int i=0; i< benchElement.kindsOfStat.Length; i++)
         {
-            BenchElement.KindOfStat cur = benchElement.kindsOfStat[i];
+            BenchElement.KindOfStat stat = benchElement.kindsOfStat[i];
             float amount = benchElement.amounts[i];
 
             // Upgrades compound: two 20% upgrades give 0.8 × 0.8 = 0.64. Amounts must stay under
             // 100. At 100 the factor is 0 and the divisions in Update give infinity; above 100 it
             // turns negative.
-            statFactors[cur] *= 1-amount/100;
-            print(statFactors[cur]);
+            statFactors[stat] *= 1-amount/100;
+            print(statFactors[stat]);
         }
     }
 }
