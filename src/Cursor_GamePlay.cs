@@ -31,8 +31,7 @@ public class Cursor_GamePlay : MonoBehaviour
         // The mouse delta is scaled by the sensitivity setting and divided by 3.
         Vector2 delta = new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y")) * SettingsManager.CurrentSensitivity / 3;
         // The position is clamped before it is written, so the cursor never leaves the view.
-        Vector2 vec = ClampPositionToCameraView((Vector2)transform.position + delta);
-        transform.position = vec;
+        transform.position = ClampPositionToCameraView((Vector2)transform.position + delta);
     }
 
     Vector2 ClampPositionToCameraView(Vector2 targetPosition)

@@ -70,8 +70,8 @@ public class FirearmWeapon : Weapon
 
         // At aimDistance factor 0.8, maxAimDistance grows 1.25× and aimDistanceFactor drops to
         // 0.8×, so the camera leans further toward the cursor.
-        maxAimDistance = defaultMaxAimDistance / statFactors[BenchElement.KindOfStat.aimDistance]; ;
-        aimDistanceFactor = defaultAimDistanceFactor * statFactors[BenchElement.KindOfStat.aimDistance]; ;
+        maxAimDistance = defaultMaxAimDistance / statFactors[BenchElement.KindOfStat.aimDistance];
+        aimDistanceFactor = defaultAimDistanceFactor * statFactors[BenchElement.KindOfStat.aimDistance];
     }
 
     public override void Fire()

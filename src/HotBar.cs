@@ -167,7 +167,7 @@ public class HotBar : MonoBehaviour
 
       weapon.gameObject.SetActive(false);
       foreach (GameObject obj in handsObjects) obj.SetActive(true);
-      DOTweenModuleUI.DOFade(canvasGroupHud, 0f, fadeSpeed);
+      canvasGroupHud.DOFade(0f, fadeSpeed);
       weapon.isReloading = false;
       if (sound) audioSource.PlayOneShot(audioClips[0]);
       weaponInHands = null;
@@ -202,7 +202,7 @@ public class HotBar : MonoBehaviour
 
       weaponIcon.sprite = weapon.iconInHud;
 
-      DOTweenModuleUI.DOFade(canvasGroupHud, 1f, fadeSpeed);
+      canvasGroupHud.DOFade(1f, fadeSpeed);
 
       // One above the player's sorting order, so the weapon draws in front of the body.
       weapon.GetComponent<SpriteRenderer>().sortingOrder = FindAnyObjectByType<Controller>().GetComponent<SpriteRenderer>().sortingOrder + 1;

@@ -54,7 +54,7 @@ public class LoadSave : MonoBehaviour
         string date = fileName.Substring(0, 10);
         string time = fileName.Substring(11);
 
-        loadMenu.SetInfo(Path.GetFileName(savePath), date, time, screenshotTexture, savePath, gameObject);
+        loadMenu.SetInfo(fileName, date, time, screenshotTexture, savePath, gameObject);
     }
 
     public void SetInfo(string name, string date, string time, string path)

@@ -103,7 +103,7 @@ public class MeleeWeapon : Weapon
 
     public override void Fire()
     {
-        anim.speed = 1 * statFactors[BenchElement.KindOfStat.damage];
+        anim.speed = statFactors[BenchElement.KindOfStat.damage];
         anim.SetTrigger("isHit");
     }
 

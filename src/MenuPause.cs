@@ -203,7 +203,7 @@ public class MenuPause : MonoBehaviour
 
             if (hotBar.weaponInHands)
             {
-                hotBar.weaponInHands.GetComponent<Weapon>().enabled = !isOpened;
+                hotBar.weaponInHands.enabled = !isOpened;
             }
 
             hotBar.enabled = !isOpened;

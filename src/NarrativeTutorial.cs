@@ -75,14 +75,11 @@ public class NarrativeTutorial : TextPrinter
         volume = FindAnyObjectByType<Volume>();
 
         // TryGet leaves the field null if the profile lacks that override.
-        volume.profile.TryGet(out Vignette tempVignette);
-        vignette = tempVignette;
+        volume.profile.TryGet(out vignette);
 
-        volume.profile.TryGet(out LensDistortion tempLensDistortion);
-        lensDistortion = tempLensDistortion;
+        volume.profile.TryGet(out lensDistortion);
 
-        volume.profile.TryGet(out FilmGrain tempFilmGrain);
-        filmGrain = tempFilmGrain;
+        volume.profile.TryGet(out filmGrain);
         #endregion
 
         #region NarrativeHUD
@@ -148,8 +145,7 @@ public class NarrativeTutorial : TextPrinter
 
         #region Volume
 
-        volume.profile.TryGet(out Vignette tempVignette);
-        vignette = tempVignette;
+        volume.profile.TryGet(out vignette);
 
         StartCoroutine(VignetteFadeOut());
         #endregion

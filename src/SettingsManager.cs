@@ -422,7 +422,7 @@ public class SettingsManager : MonoBehaviour
 
         string currentLanguage = Language.getInstance().Current.ToString();
 
-        dropdownLanguage.value = languageOptions.IndexOf(currentLanguage.ToString());
+        dropdownLanguage.value = languageOptions.IndexOf(currentLanguage);
 
     }
 

@@ -22,7 +22,6 @@ public class Trigger_monstersBehind : MonoBehaviour
             foreach(Transform t in spawners)
             {
                 GameObject zombie = Instantiate(zombiePrefab, t.position, t.rotation);
-                Zombie zombieScript=zombie.GetComponent<Zombie>();
                 // Each spawned prefab must have its Animator on child 0.
                 zombie.transform.GetChild(0).GetComponent<Animator>().SetBool("isWalk",true);
             }

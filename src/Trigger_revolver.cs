@@ -73,14 +73,11 @@ public class Trigger_revolver : MonoBehaviour
 
         volume = FindAnyObjectByType<Volume>();
 
-        volume.profile.TryGet(out Vignette v);
-        vignette = v;
+        volume.profile.TryGet(out vignette);
 
-        volume.profile.TryGet(out LensDistortion l);
-        lensDistortion = l;
+        volume.profile.TryGet(out lensDistortion);
 
-        volume.profile.TryGet(out FilmGrain f);
-        filmGrain = f;
+        volume.profile.TryGet(out filmGrain);
 
         StartCoroutine(VignetteFadeIn(0.7f, speed_fadeIn));
 

@@ -116,7 +116,7 @@ public class Zombie : MonoBehaviour, IDamageable {
         if (!anim)
             anim = GetComponent<Animator>();
         anim.SetBool("isWalk", true);
-        audioSource.pitch = Random.Range(minPitch, maxPitch); ;
+        audioSource.pitch = Random.Range(minPitch, maxPitch);
         AudioClip clip = audioClips_spot[Random.Range(0, audioClips_spot.Length)];
         audioSource.PlayOneShot(clip);
     }
@@ -131,7 +131,7 @@ public class Zombie : MonoBehaviour, IDamageable {
         yield return new WaitForSeconds(Random.Range(minIdleSound, maxIdleSound));
         // After one idle sound the loop ends. It only reschedules when the source was busy.
         if (!audioSource.isPlaying && hp > 0) {
-            audioSource.pitch = Random.Range(minPitch, maxPitch); ;
+            audioSource.pitch = Random.Range(minPitch, maxPitch);
             audioSource.PlayOneShot(audioClips_idle[Random.Range(0, audioClips_idle.Length)]);
         }
         else if (hp > 0) {

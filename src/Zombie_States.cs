@@ -159,7 +159,7 @@ public class Zombie_walk : StateMachineBehaviour {
         agent.updateUpAxis = false;
         animator.speed = Mathf.Clamp(zombieScript.baseAnimSpeed / zombieScript.damagedFactor, 
                                      zombieScript.baseAnimSpeed, zombieScript.maxAnimSpeed);
-        isTutorial = animator.GetComponent<Zombie>().isTutorial;
+        isTutorial = zombieScript.isTutorial;
         animator.transform.parent.rotation = Quaternion.identity;
     }
 
