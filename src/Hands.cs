@@ -56,9 +56,9 @@ public class Hands : MonoBehaviour
         }
     }
 
-    public void AnimatorSetBool(string b, bool state)
+    public void AnimatorSetBool(string parameter, bool state)
     {
-        hand_r.GetComponent<Animator>().SetBool(b, state);
-        hand_l.GetComponent<Animator>().SetBool(b, state);
+        hand_r.GetComponent<Animator>().SetBool(parameter, state);
+        hand_l.GetComponent<Animator>().SetBool(parameter, state);
     }
 }
