@@ -53,11 +53,16 @@ public sealed class MailServer : IDisposable
 
 public class BugReportTests
 {
-    /// <summary>Runs frames until the worker thread's status arrives (up to 20 s).</summary>
+    /// <summary>Runs frames until the worker thread's status arrives (up to 30 s of real time, as the thread runs on the wall clock).</summary>
     static string StatusAfterSending()
     {
         TextMeshProUGUI status = Play.Find<TextMeshProUGUI>("BugReportStatus");
-        for (int i = 0; i < 40 && (status.text == "" || status.text == "Отправка..."); i++) Play.Do("wait 0.5");
+        var clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < 30 && (status.text == "" || status.text == "Отправка..."))
+        {
+            Play.Do("wait 0.1");
+            Thread.Sleep(50);
+        }
         return status.text;
     }
 
